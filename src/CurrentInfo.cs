@@ -1,0 +1,198 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+public class CurrentInfo : MonoBehaviour
+{
+	public static CurrentInfo Instance;
+
+	public string[] DefulatCharName;
+
+	private ExcelHolder holder;
+
+	private List<CharProperties> charPList = new List<CharProperties>();
+
+	[HideInInspector]
+	public CharProperties[] chars = new CharProperties[3];
+
+	public CurrentInfo()
+	{
+	}
+
+	public void AddAttack(int index, int add)
+	{
+		// Each change is written straight to PlayerPrefs, so these edits persist without a
+		// separate save.
+		this.chars[index].attack = (int.Parse(this.chars[index].attack) + add).ToString();
+		this.SetCheerPlayerPrefab();
+	}
+
+	public void AddLife(int index, int add)
+	{
+		// Healing clamps at maxHp, e.g. 9 + 4 with max 10 stores 10.
+		this.chars[index].currentHp = (int.Parse(this.chars[index].currentHp) + add).ToString();
+		if (int.Parse(this.chars[index].currentHp) > int.Parse(this.chars[index].maxHp))
+		{
+			this.chars[index].currentHp = this.chars[index].maxHp;
+		}
+		this.SetCheerPlayerPrefab();
+	}
+
+	public void AddMaxLife(int index, int add)
+	{
+		this.chars[index].maxHp = (int.Parse(this.chars[index].maxHp) + add).ToString();
+		// Raising maxHp also raises current health by the same amount, with no clamp.
+		this.chars[index].currentHp = (int.Parse(this.chars[index].currentHp) + add).ToString();
+		this.SetCheerPlayerPrefab();
+	}
+
+	public void AddRandomSkill(int index)
+	{
+		GameManager.Instance.GetRandomSkillItem();
+	}
+
+	private void Awake()
+	{
+		CurrentInfo.Instance = this;
+		this.holder = ExcelAccess.ReadAsset();
+		this.charPList = this.holder.chars;
+		// The Continue key decides whether saved stats override the spreadsheet defaults;
+		// otherwise chars stays unset until NewGameInit.
+		if (PlayerPrefs.HasKey("Continue"))
+		{
+			this.LoadCheerInfo();
+		}
+	}
+
+	private void LoadCheerInfo()
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			// Heroes are matched by name against DefulatCharName; with no match chars[i] stays
+			// null, and with duplicates the last one wins.
+			foreach (CharProperties charProperty in 
+				from c in this.charPList
+				where c.cheerName == this.DefulatCharName[i]
+				select c)
+			{
+				// Saved skill slots read as empty strings when never written, which Cheer treats
+				// as no skill.
+				string[] strArrays = new string[] { PlayerPrefs.GetString(string.Concat(new object[] { "Cheer", i, "Skill", 0 })), PlayerPrefs.GetString(string.Concat(new object[] { "Cheer", i, "Skill", 1 })), PlayerPrefs.GetString(string.Concat(new object[] { "Cheer", i, "Skill", 2 })) };
+				CharProperties charProperty1 = new CharProperties()
+				{
+					cheerName = charProperty.cheerName,
+					image = charProperty.image,
+					currentHp = PlayerPrefs.GetString(string.Concat("Cheer", i, "CurrentLife")),
+					maxHp = PlayerPrefs.GetString(string.Concat("Cheer", i, "MaxLife")),
+					attack = PlayerPrefs.GetString(string.Concat("Cheer", i, "Attack")),
+					skill = strArrays,
+					talent = PlayerPrefs.GetString(string.Concat("Cheer", i, "Talent")),
+					introduction = charProperty.introduction
+				};
+				this.chars[i] = charProperty1;
+			}
+		}
+	}
+
+	public void NewGameInit()
+	{
+		this.ReSetCheerParperties();
+		this.SetCheerPlayerPrefab();
+	}
+
+	public void RemoveAttack(int index, int num)
+	{
+		// Attack never drops below 1: a reduction equal to or above it sets 1.
+		if (int.Parse(this.chars[index].attack) <= num)
+		{
+			this.chars[index].attack = "1";
+		}
+		else
+		{
+			CharProperties charPropertiesProperty = this.chars[index];
+			charPropertiesProperty.attack = string.Concat(int.Parse(this.chars[index].attack) - num);
+		}
+		this.SetCheerPlayerPrefab();
+	}
+
+	public void RemoveLife(int index, int num)
+	{
+		// Health is floored at 1 here, so this loss can never kill.
+		if (int.Parse(this.chars[index].currentHp) <= num)
+		{
+			this.chars[index].currentHp = "1";
+		}
+		else
+		{
+			CharProperties charPropertiesProperty = this.chars[index];
+			charPropertiesProperty.currentHp = string.Concat(int.Parse(this.chars[index].currentHp) - num);
+		}
+		this.SetCheerPlayerPrefab();
+	}
+
+	/// <summary>
+	/// Unlike its siblings, this does not write PlayerPrefs, so the change lives only in memory
+	/// until another setter saves.
+	/// </summary>
+	public void RemoveMaxLife(int index, int num)
+	{
+		if (int.Parse(this.chars[index].maxHp) <= num)
+		{
+			this.chars[index].currentHp = "1";
+			this.chars[index].maxHp = "1";
+		}
+		else
+		{
+			this.chars[index].maxHp = string.Concat(int.Parse(this.chars[index].maxHp) - num);
+			if (int.Parse(this.chars[index].maxHp) < int.Parse(this.chars[index].currentHp))
+			{
+				this.chars[index].currentHp = this.chars[index].maxHp;
+			}
+		}
+	}
+
+	private void ReSetCheerParperties()
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			foreach (CharProperties charProperty in 
+				from c in this.charPList
+				where c.cheerName == this.DefulatCharName[i]
+				select c)
+			{
+				CharProperties charProperty1 = new CharProperties()
+				{
+					cheerName = charProperty.cheerName,
+					image = charProperty.image,
+					currentHp = charProperty.currentHp,
+					maxHp = charProperty.maxHp,
+					attack = charProperty.attack,
+					skill = new string[] { charProperty.skill[0], charProperty.skill[1], charProperty.skill[2] },
+					talent = charProperty.talent,
+					introduction = charProperty.introduction
+				};
+				this.chars[i] = charProperty1;
+			}
+		}
+	}
+
+	private void SetCheerPlayerPrefab()
+	{
+		for (int i = 0; i < 3; i++)
+		{
+			PlayerPrefs.SetString(string.Concat("Cheer", i, "MaxLife"), this.chars[i].maxHp);
+			PlayerPrefs.SetString(string.Concat("Cheer", i, "CurrentLife"), this.chars[i].currentHp);
+			PlayerPrefs.SetString(string.Concat("Cheer", i, "Attack"), this.chars[i].attack);
+			PlayerPrefs.SetString(string.Concat("Cheer", i, "Talent"), this.chars[i].talent);
+			for (int j = 0; j < 3; j++)
+			{
+				// Empty slots are skipped, so an earlier saved skill in that slot is left in
+				// PlayerPrefs and will load again.
+				if (this.chars[i].skill[j] != null && this.chars[i].skill[j] != string.Empty)
+				{
+					PlayerPrefs.SetString(string.Concat(new object[] { "Cheer", i, "Skill", j }), this.chars[i].skill[j]);
+				}
+			}
+		}
+	}
+}

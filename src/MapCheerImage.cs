@@ -1,0 +1,56 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Hover outline and click-to-show stats panel for one party member on the map; index selects the
+/// entry in CurrentInfo.Instance.chars.
+/// </summary>
+public class MapCheerImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerClickHandler
+{
+	[SerializeField]private int index;
+	public GameObject ParpertiesPanel;
+	public Image cheerImage;
+	public Animator anim;
+	public Text cheerName;
+	public Text cheerHp;
+	public Text cheerAttack;
+	public Text cheerTalent;
+	public Text cheerSkill;
+
+	private Material mMaterial;
+
+	void Start()
+	{
+		// Reading Image.material gives the shared material, so changing _EdgeDampRate here affects
+		// every Image using it, not just this one.
+		mMaterial=cheerImage.material;
+		mMaterial.SetFloat("_EdgeDampRate",0);
+	}
+
+	public void OnPointerEnter(PointerEventData eventData)
+	{
+		mMaterial.SetFloat("_EdgeDampRate",1);
+		SoundManager.PlaySFX(SoundManager.Load("SelectEnter",Application.dataPath+"GameFramework/Audios/SFX"),0.3f,1,Camera.main.transform.position);
+	}
+
+	public void OnPointerExit(PointerEventData eventData)
+	{
+		mMaterial.SetFloat("_EdgeDampRate",0);
+	}
+
+	public void OnPointerClick(PointerEventData eventData)
+	{
+		ParpertiesPanel.SetActive(true);
+		SoundManager.PlaySFX(SoundManager.Load("ShowInfo",Application.dataPath+"GameFramework/Audios/SFX"),0.3f,1,Camera.main.transform.position);
+		cheerName.text=CurrentInfo.Instance.chars[index].cheerName;
+		cheerHp.text=CurrentInfo.Instance.chars[index].currentHp+"/"+CurrentInfo.Instance.chars[index].maxHp;
+		cheerAttack.text=CurrentInfo.Instance.chars[index].attack;
+		cheerTalent.text=CurrentInfo.Instance.chars[index].talent;
+		// Assumes every character has at least three skill names, each resolvable by
+		// GetItemByName; fewer entries throw an index error.
+		cheerSkill.text=GameManager.Instance.GetItemByName(CurrentInfo.Instance.chars[index].skill[0]).Name+","+GameManager.Instance.GetItemByName(CurrentInfo.Instance.chars[index].skill[1]).Name
+		+","+GameManager.Instance.GetItemByName(CurrentInfo.Instance.chars[index].skill[2]).Name;
+	}
+	
+}
