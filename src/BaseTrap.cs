@@ -148,7 +148,7 @@ public abstract class BaseTrap : MonoBehaviour
     }
     public void MouseEnterTile()
     {
-        if (TurnManager.Instance.roundPhase != RoundPhase.CHOOSE_CHEER)
+        if (TurnManager.Instance.roundPhase != TurnManager.RoundPhase.Player)
         {
             return;
         }
@@ -163,7 +163,7 @@ public abstract class BaseTrap : MonoBehaviour
     public void MouseExitTile()
     {
         spriteRend.material.SetFloat("_EdgeDampRate", 0);
-        if (TurnManager.Instance.roundPhase != RoundPhase.CHOOSE_CHEER)
+        if (TurnManager.Instance.roundPhase != TurnManager.RoundPhase.Player)
         {
             return;
         }
@@ -174,7 +174,7 @@ public abstract class BaseTrap : MonoBehaviour
     }
     public void MouseUpAsButtonTile()
     {
-        if (TurnManager.Instance.roundPhase != RoundPhase.CHOOSE_CHEER)
+        if (TurnManager.Instance.roundPhase != TurnManager.RoundPhase.Player)
         {
             return;
         }

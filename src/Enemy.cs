@@ -158,9 +158,9 @@ public class Enemy : MonoBehaviour
         priority =  int.Parse(_enemyProperty.priority);
         money = int.Parse(_enemyProperty.money);
 
-        // Any non-Normal difficulty gives +1 damage and +1 max HP; Hard adds another +1 HP and
+        // Any difficulty above Easy gives +1 damage and +1 max HP; Hard adds another +1 HP and
         // sets the reward to 2. Example: hp 4 on Hard gives maxHp 6.
-        if (GameManager.Instance.CurrentDifficult != Difficult.Normal)
+        if (GameManager.Instance.CurrentDifficult != Difficult.Easy)
         {
             demage += 1;
 
@@ -194,7 +194,7 @@ public class Enemy : MonoBehaviour
     public void MouseEnterTile()
     {
         //当回合为敌人回合或放置阶段时
-        if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.RecastMaster
+        if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player
             || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
         {
             SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
@@ -221,7 +221,7 @@ public class Enemy : MonoBehaviour
     /// </summary>
     public void MouseExitTile()
     {
-        if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.RecastMaster
+        if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player
           || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
         {
             spriteRend.material.SetFloat("_EdgeDampRate", 0);
@@ -242,7 +242,7 @@ public class Enemy : MonoBehaviour
     public void MouseUpAsButtonTile()
     {
         //当回合为敌人回合或放置阶段时
-        if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.RecastMaster
+        if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player
             || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
         {
             SoundManager.PlaySFX(SoundManager.Load("Select", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);

@@ -217,7 +217,7 @@ public class Tile : MonoBehaviour
             }
 
             //显示陷阱释放范围
-            if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Cheer_Action)
+            if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player)
             {
                 // Each hint is shown only while its tip is active, a cheer is selected, and a
                 // skill is selected.
@@ -274,7 +274,7 @@ public class Tile : MonoBehaviour
                 }
             }
             //隐藏陷阱释放范围
-            if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Cheer_Action)
+            if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player)
             {
                 if (greenTip.gameObject.activeSelf)
                 {
@@ -306,7 +306,7 @@ public class Tile : MonoBehaviour
             // when the tile is occupied.
             SoundManager.PlaySFX(SoundManager.Load("TileClick", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
             //隐藏陷阱释放范围
-            if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Cheer_Action)
+            if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player)
             {
                 if (greenTip.gameObject.activeSelf)
                 {
@@ -357,7 +357,7 @@ public class Tile : MonoBehaviour
                     }
                 }
                 if (TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Round &&
-                    TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Cheer_Action)
+                    TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player)
                 {
                     //释放技能阶段
                     if (CheerManager.Instance.IsSelectSkill)

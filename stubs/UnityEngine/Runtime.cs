@@ -1,0 +1,406 @@
+// Stand-in for Unity's runtime services (Time, Input, Screen, Cursor, Application, Debug,
+// PlayerPrefs kept in a file, Resources reading Assets/Resources) and its state-only components
+// (SpriteRenderer, Material, Sprite, Animator, Rigidbody2D, Camera, LineRenderer): written for this
+// game from what it calls; nothing is drawn and no sound is played.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static int frameCount { get; private set; }
+
+        internal static void Reset()
+        {
+            time = deltaTime = 0;
+            frameCount = 0;
+        }
+
+        internal static void Advance(float step)
+        {
+            frameCount++;
+            deltaTime = step;
+            time = (float)(frameCount * (double)step);
+        }
+    }
+
+    public enum KeyCode
+    {
+        None, Space, Escape, Return, Q, Alpha1, Alpha2, Alpha3
+    }
+
+    public struct Touch
+    {
+        public Vector2 position;
+    }
+
+    public static class Input
+    {
+        static HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static HashSet<int> queuedButtons = new HashSet<int>(), buttonsDown = new HashSet<int>(), buttonsUp = new HashSet<int>();
+
+        public static Vector3 mousePosition { get; set; }
+
+        internal static void Reset()
+        {
+            queued.Clear();
+            down.Clear();
+            up.Clear();
+            queuedButtons.Clear();
+            buttonsDown.Clear();
+            buttonsUp.Clear();
+        }
+
+        /// <summary>The key goes down in the next frame and up in the frame after.</summary>
+        public static void PressKey(KeyCode key) => queued.Add(key);
+
+        public static void PressMouseButton(int button) => queuedButtons.Add(button);
+
+        internal static void BeginFrame()
+        {
+            up = down;
+            down = queued;
+            queued = new HashSet<KeyCode>();
+            buttonsUp = buttonsDown;
+            buttonsDown = queuedButtons;
+            queuedButtons = new HashSet<int>();
+        }
+
+        internal static void EndFrame()
+        {
+        }
+
+        public static bool GetKey(KeyCode key) => down.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => up.Contains(key);
+        public static bool GetMouseButton(int button) => buttonsDown.Contains(button);
+        public static bool GetMouseButtonDown(int button) => buttonsDown.Contains(button);
+        public static bool GetMouseButtonUp(int button) => buttonsUp.Contains(button);
+
+        /// <summary>The pointer, which the player moves with its pointer commands.</summary>
+        public static Touch GetTouch(int index) => new Touch { position = mousePosition };
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 1280;
+        public static int height { get; set; } = 720;
+        public static bool fullScreen { get; set; }
+    }
+
+    public static class Cursor
+    {
+        public static bool visible { get; set; } = true;
+    }
+
+    public static class Application
+    {
+        public static string dataPath { get; set; } = "Assets";
+
+        public static void Quit() => EngineLoop.QuitRequested = true;
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            if (EngineLoop.Verbose)
+            {
+                EngineLoop.Out.WriteLine("[log] " + message);
+            }
+        }
+
+        public static void LogWarning(object message) => Log(message);
+
+        public static void LogError(object message) => EngineLoop.Out.WriteLine("[error] " + message);
+    }
+
+    /// <summary>Kept in a JSON file: each value is stored with its type, as Unity keeps them apart.</summary>
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, string> values = new Dictionary<string, string>();
+        static string file;
+
+        public static void Open(string path)
+        {
+            file = path;
+            values = path != null && File.Exists(path)
+                ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path))
+                : new Dictionary<string, string>();
+        }
+
+        public static IReadOnlyDictionary<string, string> All => values;
+
+        static void Set(string key, string typed)
+        {
+            values[key] = typed;
+            Save();
+        }
+
+        static string Get(string key, char type) =>
+            values.TryGetValue(key, out string v) && v.Length > 1 && v[0] == type ? v.Substring(2) : null;
+
+        public static void SetInt(string key, int value) => Set(key, "i:" + value);
+        public static void SetFloat(string key, float value) => Set(key, "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
+        public static void SetString(string key, string value) => Set(key, "s:" + value);
+        public static int GetInt(string key, int defaultValue = 0) => int.TryParse(Get(key, 'i'), out int v) ? v : defaultValue;
+        public static float GetFloat(string key, float defaultValue = 0) =>
+            float.TryParse(Get(key, 'f'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float v) ? v : defaultValue;
+        public static string GetString(string key, string defaultValue = "") => Get(key, 's') ?? defaultValue;
+        public static bool HasKey(string key) => values.ContainsKey(key);
+
+        public static void DeleteKey(string key)
+        {
+            if (values.Remove(key))
+            {
+                Save();
+            }
+        }
+
+        public static void Save()
+        {
+            if (file != null)
+            {
+                File.WriteAllText(file, JsonSerializer.Serialize(values, new JsonSerializerOptions { WriteIndented = true, Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
+            }
+        }
+    }
+
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> placeholders = new Dictionary<string, Object>();
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        public static Object Load(string path, Type type)
+        {
+            Object registered = EngineLoop.FindAsset(path);
+            if (registered != null)
+            {
+                return type.IsInstanceOfType(registered) ? registered : null;
+            }
+            string file = Path.Combine(Application.dataPath, "Resources", path);
+            if (type == typeof(TextAsset))
+            {
+                return File.Exists(file + ".json") ? new TextAsset(File.ReadAllText(file + ".json")) { name = Path.GetFileName(path) } : null;
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                return File.Exists(file + ".asset") ? JsonUtility.FromJson(File.ReadAllText(file + ".asset"), type) : null;
+            }
+            if (type == typeof(Sprite) || type == typeof(AudioClip))
+            {
+                string key = type.Name + ":" + path;
+                if (!placeholders.TryGetValue(key, out Object blank))
+                {
+                    blank = (Object)Activator.CreateInstance(type, true);
+                    blank.name = Path.GetFileName(path);
+                    placeholders[key] = blank;
+                }
+                return blank;
+            }
+            return null;
+        }
+    }
+
+    /// <summary>Reads and writes an object's serialized fields as JSON (System.Text.Json).</summary>
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions
+        {
+            IncludeFields = true,
+            WriteIndented = true,
+            Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping,
+        };
+
+        public static string ToJson(object obj)
+        {
+            JsonObject json = new JsonObject();
+            foreach (FieldInfo f in EngineLoop.SerializedFields(obj.GetType()))
+            {
+                json[f.Name] = JsonSerializer.SerializeToNode(f.GetValue(obj), f.FieldType, options);
+            }
+            return json.ToJsonString(options);
+        }
+
+        public static Object FromJson(string text, Type type)
+        {
+            object obj = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type, true);
+            JsonObject json = JsonNode.Parse(text).AsObject();
+            foreach (FieldInfo f in EngineLoop.SerializedFields(type))
+            {
+                if (json.TryGetPropertyValue(f.Name, out JsonNode node))
+                {
+                    f.SetValue(obj, node?.Deserialize(f.FieldType, options));
+                }
+            }
+            return obj as Object;
+        }
+    }
+
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) => this.text = text;
+
+        public string text { get; }
+    }
+
+    public class Sprite : Object
+    {
+    }
+
+    public class AudioClip : Object
+    {
+    }
+
+    public class Material : Object
+    {
+        Dictionary<string, float> floats = new Dictionary<string, float>();
+
+        public Material(Material source)
+        {
+            if (source is null)
+            {
+                throw new ArgumentNullException(nameof(source));
+            }
+            name = source.name;
+            floats = new Dictionary<string, float>(source.floats);
+        }
+
+        public Material(string name) => this.name = name;
+
+        public void SetFloat(string property, float value) => floats[property] = value;
+
+        public float GetFloat(string property) => floats.TryGetValue(property, out float v) ? v : 0;
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        [SerializeField] Material m_Material;
+        [SerializeField] int m_SortingOrder;
+
+        public bool enabled
+        {
+            get => m_Enabled;
+            set => m_Enabled = value;
+        }
+
+        public Material material
+        {
+            get => m_Material;
+            set => m_Material = value;
+        }
+
+        public int sortingOrder
+        {
+            get => m_SortingOrder;
+            set => m_SortingOrder = value;
+        }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public bool flipX;
+    }
+
+    public class LineRenderer : Renderer
+    {
+        public Color startColor = Color.white, endColor = Color.white;
+        public int positionCount;
+        internal Vector3[] positions = new Vector3[0];
+
+        public void SetPositions(Vector3[] points)
+        {
+            positions = points.ToArray();
+        }
+
+        public Vector3 GetPosition(int index) => positions[index];
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string state;
+
+        public bool IsName(string name) => state == name;
+    }
+
+    public struct AnimatorTransitionInfo
+    {
+        internal string transition;
+
+        public bool IsName(string name) => transition == name;
+    }
+
+    /// <summary>Keeps its parameters; there are no clips, so a trigger names the state it asks for.</summary>
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        string state = string.Empty;
+
+        public void SetTrigger(string name)
+        {
+            parameters[name] = true;
+            state = name;
+        }
+
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
+        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = name + state };
+
+        /// <summary>The first of the bools that is set stands for the running transition.</summary>
+        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layer) =>
+            new AnimatorTransitionInfo { transition = parameters.FirstOrDefault(p => p.Value is bool b && b).Key };
+    }
+
+    public class Rigidbody2D : Component
+    {
+        public Vector2 velocity;
+        public float drag;
+    }
+
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5;
+        public float fieldOfView = 60;
+
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+
+        public Vector3 ScreenToWorldPoint(Vector3 screen)
+        {
+            float unit = 2 * orthographicSize / Screen.height;
+            Vector3 p = transform.position;
+            return new Vector3(p.x + (screen.x - Screen.width / 2f) * unit, p.y + (screen.y - Screen.height / 2f) * unit, p.z + screen.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 world)
+        {
+            float unit = 2 * orthographicSize / Screen.height;
+            Vector3 p = transform.position;
+            return new Vector3((world.x - p.x) / unit + Screen.width / 2f, (world.y - p.y) / unit + Screen.height / 2f, 0);
+        }
+    }
+
+    public static class RectTransformUtility
+    {
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            localPoint = screenPoint - (Vector2)rect.position;
+            return true;
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// One run of the player program, as `dotnet run --project player` starts it, with its own
+/// PlayerPrefs file; commands are typed as on its standard input.
+/// </summary>
+public sealed class Session : IDisposable
+{
+    public readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".prefs.json");
+    readonly StringWriter output = new StringWriter();
+    GamePlayer player;
+
+    public Session(int seed = 1, string prefsFile = null)
+    {
+        PrefsFile = prefsFile ?? PrefsFile;
+        Restart(seed);
+    }
+
+    /// <summary>Starts the player again on the same PlayerPrefs file.</summary>
+    public void Restart(int seed = 1)
+    {
+        player = new GamePlayer(PrefsFile, seed, false, output);
+        player.Start();
+        Do("wait 1.2");
+    }
+
+    /// <summary>Runs the commands; returns what they printed.</summary>
+    public string Do(params string[] commands)
+    {
+        int start = output.GetStringBuilder().Length;
+        foreach (string command in commands)
+        {
+            player.Execute(command);
+        }
+        return output.ToString().Substring(start);
+    }
+
+    public static T Get<T>(string path) => GamePlayer.Find(path).GetComponent<T>();
+
+    public static bool Active(string path) => GamePlayer.Find(path).activeInHierarchy;
+
+    /// <summary>New game from the menu, through the intro, into GameMap.</summary>
+    public void ToMap()
+    {
+        Do("click Canvas/StartPanel/StartBtn", "wait 2.5", "click Canvas/SelectPanel/StartBtn", "wait 1.5", "key Space", "wait 1.5");
+        Assert.Equal("GameMap", EngineLoop.CurrentScene);
+    }
+
+    /// <summary>From the map into a fight, up to the placement phase.</summary>
+    public void ToBattle()
+    {
+        Do("click Canvas/MapPanel/OutButton", "wait 3.5");
+        Assert.Equal("GameScene", EngineLoop.CurrentScene);
+        Do("wait 12");
+    }
+
+    /// <summary>Places the three heroes on the given tiles and waits for the player phase.</summary>
+    public void Place(params string[] tiles)
+    {
+        foreach (string tile in tiles)
+        {
+            Do("enter " + tile, "wait 0.1", "click " + tile, "exit " + tile, "wait 0.5");
+        }
+        Do("wait 2.5");
+    }
+
+    public void Dispose() => File.Delete(PrefsFile);
+}
