@@ -223,7 +223,9 @@ public class GamePlayer
                         break;
                 }
             }
-            if (handled)
+            // Enter and exit reach every object under the pointer, the parents too; the other
+            // events go to the first object that handles them.
+            if (handled && kind != "enter" && kind != "exit")
             {
                 break;
             }
@@ -283,6 +285,9 @@ public class GamePlayer
                 case Enemy enemy:
                     s += " " + enemy.enemyName + " life " + enemy.currentHp + "/" + enemy.maxHp + " attack " + enemy.demage + " priority " + enemy.priority +
                          States(enemy.Imprisonment, enemy.NoSkill, enemy.Stop) + (enemy.currentTile ? " at " + enemy.currentTile.x + "," + enemy.currentTile.y + "," + enemy.currentTile.z : "");
+                    break;
+                case Rigidbody2D body:
+                    s += " at " + go.transform.position + " velocity " + body.velocity;
                     break;
                 case BaseTrap trap:
                     s += " " + trap.trapName + " turns " + trap.SaveTurnNum + " damage " + trap.Demage;

@@ -63,6 +63,7 @@ public class MapPanel : MonoBehaviour {
 		day = PlayerPrefs.GetInt("Day");
 		day++;
 		PlayerPrefs.SetInt("Day",day);
+		DayText.text = "第"+day + "天";
 		supply = PlayerPrefs.GetInt("Supply");
 		supply -= 3;
 		SupplyText.text = "补给:" + supply.ToString();
