@@ -283,10 +283,11 @@ public class CheerPanel : MonoBehaviour
                 // 若选中的物品等级技能，将技能放入空格
                 if (IsPickSkillItem)
                 {
-                    // The skill is taken off the skill bar and stored in the backpack slot; no
-                    // PlayerPrefs key is written for either slot here.
+                    // The skill is taken off the skill bar and stored in the backpack slot, and
+                    // saved under the backpack slot's key.
                     PickedPackageSkillItem.Slot.RemoveSkillItem();
                     slot.StoreItem(PickedPackageSkillItem.Slot.item);
+                    PlayerPrefs.SetString("Item" + PackageSlotList.IndexOf(slot), PickedPackageSkillItem.Slot.item.Name);
                     PickedPackageSkillItem = null;
                 }
                 // 若选中物品，放入空格
