@@ -221,13 +221,11 @@ public class Cheer : MonoBehaviour
 		this.anim.SetTrigger("Die");
 		SoundManager.PlaySFX(SoundManager.Load("CheerDie", string.Concat(Application.dataPath, "GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
 		yield return new WaitForSeconds(1f);
-		// Removal from CheerManager may already call GameOver when the list empties; GameOver is
-		// called again below unconditionally.
+		// Removal from CheerManager calls GameOver when the last hero is gone.
 		CheerManager.Instance.RemoveCheer(base.gameObject);
 		this.currentTile.ReSet();
 		GameManager.Instance.AddDestroyGameObject(base.gameObject);
 		base.gameObject.SetActive(false);
-		UIManager.Instance.GameOver();
 	}
 
 	public void DisSelect()

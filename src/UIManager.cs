@@ -400,10 +400,12 @@ public class UIManager : MonoBehaviour {
         if(IsShowingEnemy)
         {
             HideParpertiesPanel();
+            IsShowingEnemy = false;
         }
         if(IsShowingTrap)
         {
             HideTrapParperties();
+            IsShowingTrap = false;
         }
     }
 
