@@ -69,5 +69,31 @@ public sealed class Session : IDisposable
         Do("wait 2.5");
     }
 
+    public static Tile Tile(int x, int y, int z) => TilesManager.Instance.GetTile(new Vector3(x, y, z));
+
+    public static Cheer Hero(int index) => Get<Cheer>("CheerManager/Hero" + index);
+
+    /// <summary>Moves an enemy onto a tile as a move of its own would.</summary>
+    public static void Put(Enemy enemy, Tile tile)
+    {
+        enemy.MoveToTile(tile);
+        enemy.transform.position = tile.transform.position;
+    }
+
+    /// <summary>Into a fight on a new game: the enemies stand on enemyTiles, the heroes on
+    /// heroTiles (first the enemies are moved, then the heroes placed), the player phase begins.</summary>
+    public void Arrange(string[] heroTiles, params (int x, int y, int z)[] enemyTiles)
+    {
+        ToMap();
+        ToBattle();
+        Enemy[] enemies = EnemyManager.Instance.enemys.ToArray();
+        for (int i = 0; i < enemies.Length; i++)
+        {
+            Put(enemies[i], Tile(enemyTiles[i].x, enemyTiles[i].y, enemyTiles[i].z));
+        }
+        global::Place.Instance.ShowCanPlace();
+        Place(heroTiles);
+    }
+
     public void Dispose() => File.Delete(PrefsFile);
 }
