@@ -78,7 +78,9 @@ static class Prefabs
             t.Offset = new Vector3(0, 2, 0);
             t.MoveGoSpeed = 0.04f;
         }));
-        SkillPrefab<MagnetTrapSkill>(s => s.TrapPrefab = Trap<MagnetTrap>("MagnetTrap", false, 3, t => t.AttractTime = 0.5f));
+        // The pull ends after the 0.4 s push: AttractTime is shorter, so the magnet counts down and
+        // hands on before the unit lands on it and breaks it.
+        SkillPrefab<MagnetTrapSkill>(s => s.TrapPrefab = Trap<MagnetTrap>("MagnetTrap", false, 3, t => t.AttractTime = 0.3f));
         SkillPrefab<ShieldingTrapSkill>(s => s.TrapPrefab = Trap<ShieldTrap>("ShieldTrap", false, 3, t =>
         {
             t.ShieldingFx = Fx("ShieldingFx");

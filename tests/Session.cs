@@ -78,13 +78,18 @@ public sealed class Session : IDisposable
     {
         enemy.MoveToTile(tile);
         enemy.transform.position = tile.transform.position;
+        tile.HideCanPlace();
     }
 
     /// <summary>Into a fight on a new game: the enemies stand on enemyTiles, the heroes on
     /// heroTiles (first the enemies are moved, then the heroes placed), the player phase begins.</summary>
-    public void Arrange(string[] heroTiles, params (int x, int y, int z)[] enemyTiles)
+    public void Arrange(string[] heroTiles, params (int x, int y, int z)[] enemyTiles) => Arrange(null, heroTiles, enemyTiles);
+
+    /// <summary>As above; beforeBattle runs on the map, before the fight begins.</summary>
+    public void Arrange(Action beforeBattle, string[] heroTiles, params (int x, int y, int z)[] enemyTiles)
     {
         ToMap();
+        beforeBattle?.Invoke();
         ToBattle();
         Enemy[] enemies = EnemyManager.Instance.enemys.ToArray();
         for (int i = 0; i < enemies.Length; i++)
@@ -94,6 +99,62 @@ public sealed class Session : IDisposable
         global::Place.Instance.ShowCanPlace();
         Place(heroTiles);
     }
+
+    /// <summary>Runs frames until the condition holds, for at most the given game time.</summary>
+    public void Until(Func<bool> condition, float seconds = 60)
+    {
+        for (float t = 0; t < seconds && !condition(); t += 0.1f)
+        {
+            Do("wait 0.1");
+        }
+        Assert.True(condition());
+    }
+
+    /// <summary>End Turn, then the trap and enemy phases, up to the next player phase.</summary>
+    public void EndTurn()
+    {
+        Do("click Canvas/UIPanel/EndTurnBtn");
+        Until(() => TurnManager.Instance.roundPhase != TurnManager.RoundPhase.Player);
+        Until(() => TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player);
+        Do("wait 2.1");
+    }
+
+    /// <summary>An enemy made as EnemyManager makes one; it joins the fight on its Start.</summary>
+    public static Enemy Spawn(int id, int x, int y, int z)
+    {
+        Tile tile = Tile(x, y, z);
+        Enemy enemy = UnityEngine.Object.Instantiate(Prefabs.Monsters[id - 1], tile.transform.position, Quaternion.identity).GetComponent<Enemy>();
+        enemy.currentTile = tile;
+        tile.SetEnemy(enemy);
+        return enemy;
+    }
+
+    /// <summary>Takes the enemies that the fight began with off the board.</summary>
+    public static void ClearEnemies()
+    {
+        foreach (Enemy enemy in EnemyManager.Instance.enemys.ToArray())
+        {
+            EnemyManager.Instance.enemys.Remove(enemy);
+            enemy.currentTile.ReSet();
+            UnityEngine.Object.Destroy(enemy.gameObject);
+        }
+    }
+
+    /// <summary>A trap laid on a tile as the monsters lay theirs.</summary>
+    public static BaseTrap Lay(GameObject prefab, int x, int y, int z)
+    {
+        Tile tile = Tile(x, y, z);
+        BaseTrap trap = UnityEngine.Object.Instantiate(prefab, tile.transform.position, Quaternion.identity).GetComponent<BaseTrap>();
+        trap.currentTile = tile;
+        tile.trap = trap;
+        tile.HasTrap = true;
+        tile.CanPlace = false;
+        return trap;
+    }
+
+    public static GameObject MonsterTrap(int id) => Prefabs.Monsters[id - 1].GetComponent<Enemy>().trapPrefab;
+
+    public static GameObject SkillTrap(string skill) => Resources.Load<GameObject>("Skill/" + skill).GetComponent<Skill>().TrapPrefab;
 
     public void Dispose() => File.Delete(PrefsFile);
 }
