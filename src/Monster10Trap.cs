@@ -16,15 +16,6 @@ public class Monster10Trap : BaseTrap
         trapName = "猪猪少先队员";
         trapDescription = "班主任叫我来检查作业了.\n什么？没写就看打！";
         Demage = 2;
-        // base.Awake already registers with the manager, so this adds the trap to the list a
-        // second time.
-        if (_isEnemyTrap)
-        {
-            EnemyTrapManager.Instance.traps.Add(this);
-        }
-        else {
-            CheerTrapManager.Instance.traps.Add(this);
-        }
     }
 
     public override void TurnAction()

@@ -339,6 +339,54 @@ public class TurnTests
     }
 
     [Fact]
+    public void EveryOtherMonsterKindChargesShootsStrikesFleesOrLaysItsTrap()
+    {
+        using Session s = new Session();
+        s.Arrange(Heroes, (2, 0, -2), (2, -2, 0));
+        Session.ClearEnemies();
+        Enemy charger = Session.Spawn(2, 2, -2, 0), gourd = Session.Spawn(7, 0, 1, -1), ghost = Session.Spawn(8, -2, 2, 0);
+        Enemy mushroom = Session.Spawn(6, 2, 0, -2), radish = Session.Spawn(9, 0, 2, -2);
+        radish.ImprisonmentCount = 1;
+        s.Do("wait 0.1");
+
+        s.EndTurn();
+
+        Assert.Equal(10 - 2 - 2, Session.Hero(0).currentHp);
+        Assert.Same(T(1, -1, 0), charger.currentTile);
+        Assert.Equal(8 - 1, Session.Hero(2).currentHp);
+        Assert.NotSame(T(2, 0, -2), mushroom.currentTile);
+        Assert.Single(EnemyTrapManager.Instance.traps, t => t is Monster6Trap);
+        Assert.Same(T(0, 2, -2), radish.currentTile);
+        Assert.Single(EnemyTrapManager.Instance.traps, t => t is Monster9Trap);
+    }
+
+    [Fact]
+    public void EnemyTrapsStabChaseAndStrikeInTheirPhase()
+    {
+        using Session s = new Session();
+        s.Arrange(Heroes, (2, 0, -2), (2, -2, 0));
+        Session.ClearEnemies();
+        BaseTrap spikes = Session.Lay(Session.MonsterTrap(4), -2, 0, 2);
+        Session.Lay(Session.MonsterTrap(10), 1, 0, -1);
+        BaseTrap caterpillar = Session.Lay(Session.MonsterTrap(5), 2, -2, 0);
+
+        s.EndTurn();
+
+        Assert.Equal(8 - 1, Session.Hero(1).currentHp);
+        Assert.Equal(10 - 2, Session.Hero(0).currentHp);
+        Assert.Same(T(1, -1, 0), caterpillar.currentTile);
+        Assert.False(T(2, -2, 0).HasTrap);
+
+        s.EndTurn();
+
+        Assert.Equal(8 - 2, Session.Hero(1).currentHp);
+        Assert.False(spikes.gameObject.activeSelf || T(-2, 0, 2).HasTrap);
+        // The caterpillar acts first and lands on the hero's tile, so the minion finds no free target.
+        Assert.Equal(10 - 2 - 1, Session.Hero(0).currentHp);
+        Assert.False(caterpillar.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void MonstersPickTheirTargetsByTheirOwnRules()
     {
         using Session s = new Session();
