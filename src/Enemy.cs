@@ -193,7 +193,7 @@ public class Enemy : MonoBehaviour
     /// </summary>
     public void MouseEnterTile()
     {
-        //当回合为敌人回合或放置阶段时
+        //当回合为玩家回合或放置阶段时
         if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player
             || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
         {
@@ -241,7 +241,7 @@ public class Enemy : MonoBehaviour
     /// </summary>
     public void MouseUpAsButtonTile()
     {
-        //当回合为敌人回合或放置阶段时
+        //当回合为玩家回合或放置阶段时
         if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player
             || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
         {

@@ -214,7 +214,8 @@ namespace UnityEngine
             {
                 e = e.InnerException;
             }
-            string where = e.StackTrace?.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l.StartsWith("at ")) ?? string.Empty;
+            string[] frames = e.StackTrace?.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("at ")).ToArray() ?? new string[0];
+            string where = frames.FirstOrDefault(l => !l.StartsWith("at System.")) ?? frames.FirstOrDefault() ?? string.Empty;
             Out.WriteLine("Exception: " + e.GetType().Name + ": " + e.Message + " " + where);
         }
 
