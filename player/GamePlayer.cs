@@ -286,6 +286,9 @@ public class GamePlayer
                     s += " " + enemy.enemyName + " life " + enemy.currentHp + "/" + enemy.maxHp + " attack " + enemy.demage + " priority " + enemy.priority +
                          States(enemy.Imprisonment, enemy.NoSkill, enemy.Stop) + (enemy.currentTile ? " at " + enemy.currentTile.x + "," + enemy.currentTile.y + "," + enemy.currentTile.z : "");
                     break;
+                case GameManager game:
+                    s += " difficulty " + game.CurrentDifficult + ", events left " + game.thingList.Count;
+                    break;
                 case Rigidbody2D body:
                     s += " at " + go.transform.position + " velocity " + body.velocity;
                     break;
