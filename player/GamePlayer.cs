@@ -185,8 +185,7 @@ public class GamePlayer
         Input.mousePosition = go.transform.position;
         PointerEventData data = new PointerEventData
         {
-            position = Input.mousePosition,
-            pointerCurrentRaycast = new RaycastResult { gameObject = go, worldPosition = at ?? go.transform.position },
+            pointerCurrentRaycast = new RaycastResult { worldPosition = at ?? go.transform.position },
         };
         string message = kind == "enter" ? "OnMouseEnter" : kind == "exit" ? "OnMouseExit" : kind == "click" ? "OnMouseUpAsButton" : kind == "down" ? "OnMouseDown" : "OnMouseUp";
         foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>())

@@ -22,7 +22,7 @@ public class BattleTests
             s.ToMap();
             PlayerPrefs.SetInt("ATime", aTime);
             s.ToBattle();
-            Maps maps = Object.FindObjectOfType<Maps>();
+            Maps maps = Session.Get<Maps>("Maps");
             Assert.Equal(layer, maps.Layer);
             Assert.Equal(tiles, TilesManager.Instance.Tiles.Count);
             Assert.Equal(maps.ScaleLayer[layer - 3], Camera.main.orthographicSize);

@@ -51,7 +51,7 @@ public class StartTests
         using Session s = new Session();
         Assert.NotNull(GameManager.Instance);
         Assert.NotNull(CurrentInfo.Instance);
-        Assert.NotNull(Object.FindObjectOfType<SoundManager>());
+        Assert.NotNull(Session.Get<SoundManager>("SoundManager(Clone)"));
         Assert.Equal(20, new[] { "单步移动", "跳跃", "近程攻击", "远程攻击", "火焰", "电击杆", "挡路石头", "跳跳板", "魔磁", "干扰仪", "火炮", "生命药水", "大生命药水",
             "树妖的长寿宝典", "小猪配奇签名照", "班主任没收的小猪配奇签名照", "蘑菇妹的情书", "萝卜腿", "幽灵的胆结石", "葫芦的儿子" }.Count(n => GameManager.Instance.GetItemByName(n) != null));
         Assert.Equal(Enumerable.Range(1, 9), GameManager.Instance.thingList.Select(t => t.Id).OrderBy(i => i));

@@ -81,8 +81,6 @@ namespace UnityEngine
             }
         }
 
-        public static void RegisterAsset(string path, Object asset) => assets[path] = asset;
-
         internal static Object FindAsset(string path) => assets.TryGetValue(path, out Object o) ? o : null;
 
         public static void LoadFirstScene(string name)
@@ -169,7 +167,7 @@ namespace UnityEngine
             DG.Tweening.DOTween.Step(Time.deltaTime);
             foreach (Rigidbody2D body in FindAll(typeof(Rigidbody2D)))
             {
-                body.velocity = body.velocity * (1 / (1 + body.drag * Time.deltaTime));
+                body.velocity = (Vector3)body.velocity * (1 / (1 + body.drag * Time.deltaTime));
                 body.transform.position += (Vector3)body.velocity * Time.deltaTime;
             }
             foreach (var due in destroys.Where(d => d.due <= Time.time).ToList())
@@ -183,7 +181,6 @@ namespace UnityEngine
                 pendingScene = null;
                 DoLoadScene(name);
             }
-            Input.EndFrame();
         }
 
         public static void Run(float seconds)
@@ -638,7 +635,6 @@ namespace UnityEngine
         {
             GameObject clone = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             clone.tag = source.tag;
-            clone.layer = source.layer;
             clone.activeSelfField = source.activeSelfField;
             map[source] = clone;
             map[source.transform] = clone.transform;

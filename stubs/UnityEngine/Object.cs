@@ -72,7 +72,6 @@ namespace UnityEngine
 
         public static T[] FindObjectsOfType<T>() where T : Object => EngineLoop.FindAll(typeof(T)).Cast<T>().ToArray();
 
-        public static T FindObjectOfType<T>() where T : Object => (T)EngineLoop.FindAll(typeof(T)).FirstOrDefault();
     }
 
     public sealed class GameObject : Object
@@ -83,8 +82,6 @@ namespace UnityEngine
         /// <summary>A prefab or other asset: never in a scene, never sent messages.</summary>
         internal bool isAsset;
         internal bool keepOnLoad;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
@@ -103,13 +100,10 @@ namespace UnityEngine
         public Transform transform => transformField;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
-        public int layer { get; set; }
         public bool activeSelf => activeSelfField;
         public bool activeInHierarchy => activeSelfField && (transformField.parentField == null || transformField.parentField.gameObject.activeInHierarchy);
 
         public void SetActive(bool value) => EngineLoop.SetActive(this, value);
-
-        public bool CompareTag(string t) => tag == t;
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -135,24 +129,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
-
-        public T GetComponentInChildren<T>()
-        {
-            T own = GetComponent<T>();
-            if (own != null)
-            {
-                return own;
-            }
-            foreach (Transform child in transformField.children)
-            {
-                T found = child.gameObject.GetComponentInChildren<T>();
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default;
-        }
     }
 
     public class Component : Object
@@ -166,16 +142,8 @@ namespace UnityEngine
             get => gameObjectField.name;
             set => gameObjectField.name = value;
         }
-        public string tag
-        {
-            get => gameObjectField.tag;
-            set => gameObjectField.tag = value;
-        }
 
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
-        public T[] GetComponents<T>() => gameObjectField.GetComponents<T>();
-        public T GetComponentInChildren<T>() => gameObjectField.GetComponentInChildren<T>();
         public bool CompareTag(string t) => gameObjectField.tag == t;
     }
 
@@ -206,12 +174,6 @@ namespace UnityEngine
             set => m_LocalRotation = value;
         }
 
-        public Quaternion rotation
-        {
-            get => m_LocalRotation;
-            set => m_LocalRotation = value;
-        }
-
         public Vector3 lossyScale => parentField == null ? m_LocalScale : Vector3.Scale(parentField.lossyScale, m_LocalScale);
 
         public Vector3 position
@@ -220,11 +182,7 @@ namespace UnityEngine
             set => m_LocalPosition = parentField == null ? value : parentField.InverseTransformPoint(value);
         }
 
-        public Transform parent
-        {
-            get => parentField;
-            set => SetParent(value);
-        }
+        public Transform parent => parentField;
 
         public Transform root => parentField == null ? this : parentField.root;
 
@@ -253,10 +211,6 @@ namespace UnityEngine
             }
             EngineLoop.HierarchyChanged(gameObject, wasActive);
         }
-
-        public Transform GetChild(int index) => children[index];
-
-        public Transform Find(string n) => children.FirstOrDefault(c => c.name == n);
 
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }
@@ -298,8 +252,6 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) => EngineLoop.Invoke(this, methodName, time);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object

@@ -74,14 +74,8 @@ namespace UnityEngine
             queuedButtons = new HashSet<int>();
         }
 
-        internal static void EndFrame()
-        {
-        }
-
-        public static bool GetKey(KeyCode key) => down.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButton(int button) => buttonsDown.Contains(button);
         public static bool GetMouseButtonDown(int button) => buttonsDown.Contains(button);
         public static bool GetMouseButtonUp(int button) => buttonsUp.Contains(button);
 
@@ -117,8 +111,6 @@ namespace UnityEngine
                 EngineLoop.Out.WriteLine("[log] " + message);
             }
         }
-
-        public static void LogWarning(object message) => Log(message);
 
         public static void LogError(object message) => EngineLoop.Out.WriteLine("[error] " + message);
     }
@@ -324,8 +316,6 @@ namespace UnityEngine
         {
             positions = points.ToArray();
         }
-
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public struct AnimatorStateInfo
@@ -357,10 +347,8 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => parameters[name] = value;
         public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-        public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = name + state };
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state };
 
         /// <summary>The first of the bools that is set stands for the running transition.</summary>
         public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layer) =>
@@ -385,13 +373,6 @@ namespace UnityEngine
             float unit = 2 * orthographicSize / Screen.height;
             Vector3 p = transform.position;
             return new Vector3(p.x + (screen.x - Screen.width / 2f) * unit, p.y + (screen.y - Screen.height / 2f) * unit, p.z + screen.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 world)
-        {
-            float unit = 2 * orthographicSize / Screen.height;
-            Vector3 p = transform.position;
-            return new Vector3((world.x - p.x) / unit + Screen.width / 2f, (world.y - p.y) / unit + Screen.height / 2f, 0);
         }
     }
 

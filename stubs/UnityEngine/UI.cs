@@ -11,8 +11,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public class Canvas : Behaviour
@@ -31,7 +29,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> listeners = new List<UnityAction>();
 
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke()
@@ -48,7 +45,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         public void Invoke(T0 arg)
         {
@@ -65,12 +61,10 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public Vector3 worldPosition;
-        public GameObject gameObject;
     }
 
     public class PointerEventData
     {
-        public Vector2 position;
         public RaycastResult pointerCurrentRaycast;
     }
 
