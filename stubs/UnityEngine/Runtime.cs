@@ -34,7 +34,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Space, Escape, Return, Q, Alpha1, Alpha2, Alpha3
+        None, Space, Escape, Q, Alpha1, Alpha2, Alpha3
     }
 
     public struct Touch
