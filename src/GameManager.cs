@@ -13,8 +13,8 @@ using Random = UnityEngine.Random;
 public class GameManager : MonoBehaviour
 {
     /// <summary>
-    /// Written by CreateNewGameMap and Start; Start parses the saved "当前难度" string, so that key
-    /// must hold a Difficult name before the first Start.
+    /// Written by CreateNewGameMap and Start; Start parses the saved "当前难度" string, Easy when
+    /// none is saved.
     /// </summary>
     public GameState CurrentGameState { get; set; }
 
@@ -49,8 +49,8 @@ public class GameManager : MonoBehaviour
     private List<Item> itemList = new List<Item>();
 
     /// <summary>
-    /// Item and event tables are built here once, because the object persists across scene loads
-    /// and Awake does not run again for it.
+    /// Item and event tables are built here, because the object persists across scene loads and
+    /// Awake does not run again for it; CreateNewGameMap builds the event table again.
     /// </summary>
     private void Awake()
     {
@@ -65,24 +65,23 @@ public class GameManager : MonoBehaviour
 
     void Start()
     {
-        // Only the "Volume" key is checked, yet "Music" and "SFX" are read; if either is absent
-        // PlayerPrefs returns 0 and that channel goes silent.
+        // A channel whose key is absent keeps its current volume.
         if (PlayerPrefs.HasKey("Volume"))
         {
-            SoundManager.SetVolumeMusic(PlayerPrefs.GetFloat("Music"));
-            SoundManager.SetVolumeSFX(PlayerPrefs.GetFloat("SFX"));
+            SoundManager.SetVolumeMusic(PlayerPrefs.GetFloat("Music", SoundManager.GetVolumeMusic()));
+            SoundManager.SetVolumeSFX(PlayerPrefs.GetFloat("SFX", SoundManager.GetVolumeSFX()));
         }
 
-        // Enum.Parse throws if "当前难度" is missing or empty, so this depends on the key having been
-        // saved earlier.
+        // Easy until a difficulty has been saved.
         CurrentDifficult =
-            (Difficult) Enum.Parse(typeof(Difficult), PlayerPrefs.GetString("当前难度"));
+            (Difficult) Enum.Parse(typeof(Difficult), PlayerPrefs.GetString("当前难度", "Easy"));
     }
 
     public void CreateNewGameMap()
     {
         // Every new run starts on Easy, whatever difficulty was saved before.
         CurrentDifficult = (Difficult) Enum.Parse(typeof(Difficult), "Easy");
+        PlayerPrefs.SetString("当前难度", "Easy");
         CurrentInfo.Instance.NewGameInit();
         // Party slots 0 to 2 get default indices only when unset, so a choice made earlier carries
         // into the new run.
@@ -110,6 +109,8 @@ public class GameManager : MonoBehaviour
         {
             PlayerPrefs.DeleteKey("事件" + i);
         }
+        thingList.Clear();
+        ParseThingJson();
 
         // Slots 0 to 15 are cleared, more than the 12 that GetItem fills.
         for (int i = 0; i < 16; i++)

@@ -18,6 +18,7 @@ public class MenuTests
         PlayerPrefs.SetString("再也不能去商店", string.Empty);
         PlayerPrefs.SetString("Cheer1AddLifeNeedMoney", "40");
         PlayerPrefs.SetString("当前难度", "Hard");
+        GameManager.Instance.GetThing();
 
         s.Do("click Canvas/StartPanel/StartBtn", "wait 2.5");
 
@@ -27,6 +28,8 @@ public class MenuTests
         Assert.All(new[] { "Item11", "事件4", "再也不能去商店", "Cheer1AddLifeNeedMoney" }, k => Assert.False(PlayerPrefs.HasKey(k)));
         Assert.True(PlayerPrefs.HasKey("Continue"));
         Assert.Equal(Difficult.Easy, GameManager.Instance.CurrentDifficult);
+        Assert.Equal("Easy", PlayerPrefs.GetString("当前难度"));
+        Assert.Equal(9, GameManager.Instance.thingList.Count);
         Assert.Equal("杰拉德", CurrentInfo.Instance.chars[1].cheerName);
         Assert.Equal("8", PlayerPrefs.GetString("Cheer1MaxLife"));
         Assert.Equal("火焰", PlayerPrefs.GetString("Cheer1Skill2"));
@@ -113,17 +116,18 @@ public class MenuTests
         using Session s = new Session();
         s.Do("key Escape");
         Assert.True(Session.Active("Canvas/SettingPanel"));
-        s.Do("slider Canvas/SettingPanel/MusicSlider 0.3", "slider Canvas/SettingPanel/SFXSlider 0.6", "click Canvas/SettingPanel/BackBtn");
+        s.Do("slider Canvas/SettingPanel/MusicSlider 0.3", "click Canvas/SettingPanel/BackBtn");
         Assert.True(Session.Active("Canvas/StartPanel"));
         Assert.Equal(0.3f, PlayerPrefs.GetFloat("Music"));
-        Assert.Equal(0.6f, PlayerPrefs.GetFloat("SFX"));
 
         s.Restart();
 
         Assert.Equal(0.3f, SoundManager.GetVolumeMusic());
-        Assert.Equal(0.6f, SoundManager.GetVolumeSFX());
+        Assert.Equal(1f, SoundManager.GetVolumeSFX());
         s.Do("click Canvas/StartPanel/SettingBtn");
         Assert.Equal(0.3f, Session.Get<Slider>("Canvas/SettingPanel/MusicSlider").value);
+        s.Do("slider Canvas/SettingPanel/SFXSlider 0.6");
+        Assert.Equal(0.6f, PlayerPrefs.GetFloat("SFX"));
         s.Do("key Escape");
         Assert.True(Session.Active("Canvas/StartPanel"));
     }

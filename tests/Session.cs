@@ -29,6 +29,9 @@ public sealed class Session : IDisposable
         Do("wait 1.2");
     }
 
+    /// <summary>All that this session printed.</summary>
+    public string Output => output.ToString();
+
     /// <summary>Runs the commands; returns what they printed.</summary>
     public string Do(params string[] commands)
     {

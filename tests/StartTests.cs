@@ -49,6 +49,8 @@ public class StartTests
     public void J2_StartMakesTheManagersAndFadesInTheMenu()
     {
         using Session s = new Session();
+        Assert.DoesNotContain("Exception", s.Output);
+        Assert.Equal(Difficult.Easy, GameManager.Instance.CurrentDifficult);
         Assert.NotNull(GameManager.Instance);
         Assert.NotNull(CurrentInfo.Instance);
         Assert.NotNull(Session.Get<SoundManager>("SoundManager(Clone)"));
