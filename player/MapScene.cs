@@ -54,7 +54,7 @@ static class MapScene
         strong.StrongTip = Build.Tip("StrongTip", strong.transform, "提升属性，消耗3补给");
 
         GameObject cheerPanel = Build.Ui("CheerPanel", root, false, typeof(CheerPanel));
-        Button bag = Build.Button("BagButton", panel, () => cheerPanel.SetActive(true));
+        Button bag = Build.Button("BagButton", panel, () => cheerPanel.SetActive(true), () => mapPanelGo.SetActive(false));
         OpenPackageButton bagTip = bag.gameObject.AddComponent<OpenPackageButton>();
         bagTip.canvas = canvas;
         bagTip.tip = ToolTip("BagTip", panel);

@@ -130,10 +130,6 @@ public class CurrentInfo : MonoBehaviour
 		this.SetCheerPlayerPrefab();
 	}
 
-	/// <summary>
-	/// Unlike its siblings, this does not write PlayerPrefs, so the change lives only in memory
-	/// until another setter saves.
-	/// </summary>
 	public void RemoveMaxLife(int index, int num)
 	{
 		if (int.Parse(this.chars[index].maxHp) <= num)
@@ -149,6 +145,7 @@ public class CurrentInfo : MonoBehaviour
 				this.chars[index].currentHp = this.chars[index].maxHp;
 			}
 		}
+		this.SetCheerPlayerPrefab();
 	}
 
 	private void ReSetCheerParperties()

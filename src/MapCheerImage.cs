@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -47,10 +48,8 @@ public class MapCheerImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 		cheerHp.text=CurrentInfo.Instance.chars[index].currentHp+"/"+CurrentInfo.Instance.chars[index].maxHp;
 		cheerAttack.text=CurrentInfo.Instance.chars[index].attack;
 		cheerTalent.text=CurrentInfo.Instance.chars[index].talent;
-		// Assumes every character has at least three skill names, each resolvable by
-		// GetItemByName; fewer entries throw an index error.
-		cheerSkill.text=GameManager.Instance.GetItemByName(CurrentInfo.Instance.chars[index].skill[0]).Name+","+GameManager.Instance.GetItemByName(CurrentInfo.Instance.chars[index].skill[1]).Name
-		+","+GameManager.Instance.GetItemByName(CurrentInfo.Instance.chars[index].skill[2]).Name;
+		// Lists the skills in the hero's slots; a slot emptied in the bag is skipped.
+		cheerSkill.text=string.Join(",",CurrentInfo.Instance.chars[index].skill.Where(s=>!string.IsNullOrEmpty(s)).Select(s=>GameManager.Instance.GetItemByName(s).Name));
 	}
 	
 }

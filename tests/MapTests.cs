@@ -154,7 +154,7 @@ public class MapTests
         game.CallFunctionByThingResult(Config.Result3, 1);
         Assert.Equal(new[] { "1", "4" }, new[] { chars[1].currentHp, PlayerPrefs.GetInt("RelaxNumber").ToString() });
         game.CallFunctionByThingResult(Config.Result5, 0);
-        Assert.Equal(new[] { "145", "8", "6", "6" }, new[] { PlayerPrefs.GetInt("Money").ToString(), chars[0].maxHp, chars[1].maxHp, chars[2].maxHp });
+        Assert.Equal(new[] { "145", "8", "6", "6", "8" }, new[] { PlayerPrefs.GetInt("Money").ToString(), chars[0].maxHp, chars[1].maxHp, chars[2].maxHp, PlayerPrefs.GetString("Cheer0MaxLife") });
         game.CallFunctionByThingResult(Config.Result8, 0);
         Assert.Equal(35, PlayerPrefs.GetInt("Supply"));
         game.CallFunctionByThingResult(Config.Result6, 0);
@@ -267,6 +267,10 @@ public class MapTests
         Assert.Equal("火炮", CurrentInfo.Instance.chars[2].skill[0]);
         Assert.Equal("单步移动", PlayerPrefs.GetString("Item1"));
         Assert.Contains("单步移动", Text("Canvas/CheerPanel/InfoText") + PlayerPrefs.GetString("Item1"));
+
+        Drag(s, "Canvas/CheerPanel/Bag/Slot1/Item(Clone)", "Canvas/CheerPanel/Sale");
+        s.Do("click Canvas/CheerPanel/CloseBtn");
+        Assert.Equal("$50", Text("Canvas/MapPanel/MoneyTip"));
     }
 
     [Fact]
@@ -393,10 +397,12 @@ public class MapTests
         Assert.Contains(" 3 ", Text("Canvas/MapPanel/RelaxButton/RelaxTip/Text"));
         s.Do("enter Canvas/MapPanel/BagButton", "wait 0.5");
         Assert.Contains("查看背包", Text("Canvas/MapPanel/BagTip/Content"));
-        s.Do("exit Canvas/MapPanel/BagButton", "enter Canvas/MapPanel/Hero1");
+        s.Do("exit Canvas/MapPanel/BagButton", "click Canvas/MapPanel/BagButton", "wait 0.2");
+        Drag(s, "Canvas/CheerPanel/Cheer1Skill2/Skill(Clone)", "Canvas/CheerPanel/Bag/Slot0");
+        s.Do("click Canvas/CheerPanel/CloseBtn", "enter Canvas/MapPanel/Hero1");
         Assert.Equal(1, Session.Get<Image>("Canvas/MapPanel/Hero1").material.GetFloat("_EdgeDampRate"));
         s.Do("click Canvas/MapPanel/Hero1");
-        Assert.Equal(new[] { "杰拉德", "8/8", "4", "单步移动,远程攻击,火焰" }, new[] { "Name", "Life", "Attack", "Skills" }.Select(t => Text("Canvas/MapPanel/HeroInfo/" + t)));
+        Assert.Equal(new[] { "杰拉德", "8/8", "4", "单步移动,远程攻击" }, new[] { "Name", "Life", "Attack", "Skills" }.Select(t => Text("Canvas/MapPanel/HeroInfo/" + t)));
 
         s.Do("key Escape");
         Assert.True(Session.Active("Canvas/MenuPanel"));
