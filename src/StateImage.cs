@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Tip and highlight for a status icon, chosen by which animator transition on layer 0 is running.
+/// Tip and highlight for a status icon, chosen by the animator's current state on layer 0.
 /// </summary>
 public class StateImage : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
 {
@@ -24,21 +24,19 @@ public class StateImage : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        // Only the transition currently in progress is checked, so once the animator settles in a
-        // state none of the branches match and no tip shows.
-        if (anim.GetAnimatorTransitionInfo(0).IsName("Imprisonment"))
+        if (anim.GetCurrentAnimatorStateInfo(0).IsName("Imprisonment"))
         {
             StateTipText.text = "不可移动";
             image.sprite = CannotMoveOutLight;
             StateTip.alpha = 1f;
         }
-        else if(anim.GetAnimatorTransitionInfo(0).IsName("NoSkill"))
+        else if(anim.GetCurrentAnimatorStateInfo(0).IsName("NoSkill"))
         {
             StateTipText.text = "不能使用攻击或陷阱技能";
             image.sprite = NoSkillOutLight;
             StateTip.alpha = 1f;
         }
-        else if(anim.GetAnimatorTransitionInfo(0).IsName("Stop"))
+        else if(anim.GetCurrentAnimatorStateInfo(0).IsName("Stop"))
         {
             // This branch has no highlight sprite, so the icon image stays unchanged.
             StateTipText.text = "在写作业，什么都不能做！";
@@ -48,11 +46,11 @@ public class StateImage : MonoBehaviour,IPointerEnterHandler,IPointerExitHandler
 
     public void OnPointerExit(PointerEventData eventData)
     {
-        if (anim.GetAnimatorTransitionInfo(0).IsName("Imprisonment"))
+        if (anim.GetCurrentAnimatorStateInfo(0).IsName("Imprisonment"))
         {
             image.sprite = CannotMove;
         }
-        else if(anim.GetAnimatorTransitionInfo(0).IsName("NoSkill"))
+        else if(anim.GetCurrentAnimatorStateInfo(0).IsName("NoSkill"))
         {
             image.sprite = NoSkill;
         }

@@ -133,9 +133,9 @@ public class TurnManager : MonoBehaviour {
     /// </summary>
     public void SetTurnPhase()
     {
-        // Only the Player phase lets the end-turn button be pressed. Every other phase runs on its
-        // own.
-        EndTurnButton.interactable = roundPhase == RoundPhase.Player;
+        // The end-turn button waits for the Player phase's own banner (HidePlaceTip), so a banner
+        // still running cannot act on the next phase. Every other phase runs on its own.
+        EndTurnButton.interactable = false;
         SetBalletTipText();
     }
 
@@ -212,6 +212,7 @@ public class TurnManager : MonoBehaviour {
             case RoundPhase.Player:
                 // Skills are reset and shown again for every cheer at the start of each Player
                 // phase. This is what gives a unit its skills back each turn.
+                EndTurnButton.interactable = true;
                 foreach (GameObject cheer in CheerManager.Instance.Cheers)
                 {
                     cheer.GetComponent<Cheer>().ResetSkill();

@@ -309,6 +309,13 @@ public class BattleTests
         s.Do("enter Canvas/UIPanel/TrapProperties/DetailBtn");
         Assert.Equal(1, Session.Get<CanvasGroup>("Canvas/UIPanel/TrapProperties/TrapDescription").alpha);
         Assert.Contains("雷电", Text("Canvas/UIPanel/TrapProperties/TrapDescription/Text"));
+
+        s.Do("exit Canvas/UIPanel/TrapProperties/DetailBtn", "exit tile:-2,0,2");
+        Session.Lay(Session.MonsterTrap(3), 0, 1, -1);
+        Session.Hero(0).MoveToTile(Session.Tile(0, 1, -1));
+        s.Do("wait 1", "enter tile:0,1,-1", "enter Canvas/UIPanel/Properties/State0");
+        Assert.Equal(1, Session.Get<CanvasGroup>("Canvas/UIPanel/Properties/State0/StateTip").alpha);
+        Assert.Equal("不可移动", Text("Canvas/UIPanel/Properties/State0/StateTip/Text"));
     }
 
     [Fact]

@@ -319,8 +319,7 @@ public class TurnTests
         int last = Session.Hero(0).currentHp;
         Tile walkerFrom = walker.currentTile, layerFrom = layer.currentTile;
 
-        s.Do("click Canvas/UIPanel/EndTurnBtn");
-        s.Until(() =>
+        bool Hit()
         {
             int now = Session.Hero(0).currentHp;
             if (now != last)
@@ -329,13 +328,22 @@ public class TurnTests
                 last = now;
             }
             return TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player && hits.Count > 0;
-        });
+        }
+
+        s.Do("click Canvas/UIPanel/EndTurnBtn");
+        s.Until(Hit);
 
         Assert.Equal(new[] { 3, 1 }, hits);
         Assert.Equal(8 - 1, Session.Hero(2).currentHp);
         Assert.Equal(1, TilesManager.Instance.TileDistance(walkerFrom, walker.currentTile));
         Assert.True(layerFrom.HasTrap && layerFrom.trap is Monster3Trap);
         Assert.NotSame(layerFrom, layer.currentTile);
+
+        // End Turn pressed while the player phase's banner still runs: each enemy acts once.
+        hits.Clear();
+        s.Do("wait 0.5", "click Canvas/UIPanel/EndTurnBtn", "wait 2", "click Canvas/UIPanel/EndTurnBtn");
+        s.Until(Hit);
+        Assert.Single(hits, 3);
     }
 
     [Fact]

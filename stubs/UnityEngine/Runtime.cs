@@ -286,9 +286,10 @@ namespace UnityEngine
             set => m_Enabled = value;
         }
 
+        /// <summary>As in Unity, a material of its own is made on first read when none is set.</summary>
         public Material material
         {
-            get => m_Material;
+            get => m_Material ?? (m_Material = new Material("Sprites-Default"));
             set => m_Material = value;
         }
 
@@ -325,34 +326,31 @@ namespace UnityEngine
         public bool IsName(string name) => state == name;
     }
 
-    public struct AnimatorTransitionInfo
-    {
-        internal string transition;
-
-        public bool IsName(string name) => transition == name;
-    }
-
-    /// <summary>Keeps its parameters; there are no clips, so a trigger names the state it asks for.</summary>
+    /// <summary>There are no clips and no transition is ever running: a trigger, or a bool set
+    /// true, names the state it asks for; a bool set false leaves that state.</summary>
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         string state = string.Empty;
 
-        public void SetTrigger(string name)
+        public void SetTrigger(string name) => state = name;
+
+        public void SetBool(string name, bool value)
         {
-            parameters[name] = true;
-            state = name;
+            if (value)
+            {
+                state = name;
+            }
+            else if (state == name)
+            {
+                state = string.Empty;
+            }
         }
 
-        public void SetBool(string name, bool value) => parameters[name] = value;
-        public void SetInteger(string name, int value) => parameters[name] = value;
-        public void SetFloat(string name, float value) => parameters[name] = value;
+        public void SetInteger(string name, int value)
+        {
+        }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { state = state };
-
-        /// <summary>The first of the bools that is set stands for the running transition.</summary>
-        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layer) =>
-            new AnimatorTransitionInfo { transition = parameters.FirstOrDefault(p => p.Value is bool b && b).Key };
     }
 
     public class Rigidbody2D : Component
