@@ -114,8 +114,8 @@ namespace DG.Tweening
     /// <summary>The animation set up in the inspector; its look is not played here.</summary>
     public class DOTweenAnimation : MonoBehaviour
     {
-        public int playCount;
-
-        public void DOPlay() => playCount++;
+        public void DOPlay()
+        {
+        }
     }
 }

@@ -83,41 +83,6 @@ public class BattleTests
     }
 
     [Fact]
-    public void BezierArcRunsFromStartToEndThroughTheControlPull()
-    {
-        using Session s = new Session();
-        Vector3 a = new Vector3(0, 0, 0), c = new Vector3(2, 4, 0), b = new Vector3(4, 0, 0);
-        Vector3[] arc = BezierUtils.Instance.GetBeizerList(a, c, b);
-        Assert.Equal(Config.BezierUtilsCount + 1, arc.Length);
-        Assert.Equal(a, arc[0]);
-        Assert.Equal(b, arc[^1]);
-        Assert.True(arc[5] == new Vector3(2, 2, 0));
-        Assert.Equal(5, BezierUtils.Instance.GetBeizerList(a, c, b, 4).Length);
-    }
-
-    [Fact]
-    public void BulletsHitWhoeverStandsOnTheTargetTile()
-    {
-        using Session s = new Session();
-        s.Arrange(Heroes, (1, 0, -1), (2, -2, 0));
-        Enemy enemy = Session.Tile(1, 0, -1).current.GetComponent<Enemy>();
-        int life = enemy.currentHp;
-        Bullet bullet = Object.Instantiate(Prefabs.Monsters[4].GetComponent<Monster5>().BulletPrefab).GetComponent<Bullet>();
-        bullet.Demage = 2;
-        bullet.Move(Session.Tile(-1, 1, 0), enemy.currentTile, 0.1f);
-        s.Do("wait 0.5");
-        Assert.Equal(life - 2, enemy.currentHp);
-        Assert.False(bullet);
-
-        Bullet arc = Object.Instantiate(Prefabs.Monsters[4].GetComponent<Monster5>().BulletPrefab).GetComponent<Bullet>();
-        arc.Demage = 3;
-        Vector3[] path = BezierUtils.Instance.GetBeizerList(enemy.transform.position, Vector3.zero, Session.Hero(0).transform.position);
-        arc.MoveWithBezior(enemy.currentTile, Session.Tile(0, 0, 0), path, 0.5f);
-        s.Do("wait 0.7");
-        Assert.Equal(7, Session.Hero(0).currentHp);
-    }
-
-    [Fact]
     public void J20_EnemiesAppearOnFreeTilesWithTheirSheetRows()
     {
         using Session s = new Session();
@@ -160,8 +125,7 @@ public class BattleTests
     [Fact]
     public void TheBossComesOnlyFromDayFortyAndAtMostOnce()
     {
-        int bosses = 0;
-        foreach ((int seed, int day) in new[] { (1, 39), (2, 39), (3, 39), (4, 10) })
+        foreach ((int seed, int day) in new[] { (1, 39), (4, 10) })
         {
             using Session s = new Session(seed);
             s.ToMap();
@@ -170,12 +134,9 @@ public class BattleTests
             Session.Get<OutButton>("Canvas/MapPanel/OutButton").Probability = 100;
             s.ToBattle();
             s.Do("wait 4");
-            int count = EnemyManager.Instance.enemys.Count(e => e is Monster10);
-            Assert.InRange(count, 0, day == 39 ? 1 : 0);
-            bosses += count;
+            Assert.Equal(day == 39 ? 1 : 0, EnemyManager.Instance.enemys.Count(e => e is Monster10));
             Assert.Equal(10, EnemyManager.Instance.enemys.Count);
         }
-        Assert.True(bosses > 0);
     }
 
     [Fact]

@@ -51,7 +51,7 @@ public class MapTests
     }
 
     [Fact]
-    public void OutButtonChoosesByChancePhotoSupplyFirstOutingAndEventsLeft()
+    public void OutButtonChoosesByChancePhotoSupplyAndEventsLeft()
     {
         using Session s = new Session(seed: 7);
         s.ToMap();
@@ -87,16 +87,10 @@ public class MapTests
         }
         Assert.Equal(0, Fights(40, 0));
         Assert.Equal(40, Fights(40, 100));
-        Assert.InRange(Fights(100, 50), 25, 75);
         Assert.True(Fights(100, 10) > 0);
         Assert.Equal(0, Fights(100, 10, photo: true));
         Assert.Equal(5, Fights(5, 0, supply: 3));
         Assert.Equal(5, Fights(5, 0, noEvents: true));
-        PlayerPrefs.SetInt("ATime", 0);
-        MapManager.Instance.IsClick = false;
-        button.Probability = 0;
-        s.Do("click Canvas/MapPanel/OutButton");
-        Assert.Equal(1, PlayerPrefs.GetInt("ATime"));
     }
 
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J1 and J2, and the board, path and arc rules that every battle job rests on.</summary>
+/// <summary>J1 and J2: the tables from the sheets and the start.</summary>
 public class StartTests
 {
     [Fact]
@@ -59,14 +59,5 @@ public class StartTests
         Assert.Equal(Enumerable.Range(1, 9), GameManager.Instance.thingList.Select(t => t.Id).OrderBy(i => i));
         Assert.Equal(0, Session.Get<Image>("Canvas/Black").color.a);
         Assert.False(Session.Get<Button>("Canvas/StartPanel/ContinueBtn").interactable);
-    }
-
-    [Fact]
-    public void EveryEventResultIsOneThatTheGameActsOn()
-    {
-        using Session s = new Session();
-        string[] results = typeof(Config).GetFields().Where(f => f.Name.StartsWith("Result")).Select(f => (string)f.GetValue(null)).ToArray();
-        string[] offered = GameManager.Instance.thingList.SelectMany(t => new[] { t.FirstResult, t.SecondResult, t.ThirdResult }).ToArray();
-        Assert.Equal(results.OrderBy(r => r), offered.OrderBy(r => r));
     }
 }

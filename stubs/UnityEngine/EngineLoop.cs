@@ -587,7 +587,7 @@ namespace UnityEngine
 
         // ------------------------------------------------------------------ Instantiate
 
-        internal static Object Clone(Object original, Vector3? position, Transform parent)
+        internal static Object Clone(Object original)
         {
             if (original is null)
             {
@@ -615,10 +615,6 @@ namespace UnityEngine
                     }
                 }
                 clone.name = source.name + "(Clone)";
-                if (parent != null)
-                {
-                    clone.transform.SetParent(parent, false);
-                }
             }
             finally
             {

@@ -36,13 +36,11 @@ namespace UnityEngine
 
         public override string ToString() => name;
 
-        public static T Instantiate<T>(T original) where T : Object => (T)EngineLoop.Clone(original, null, null);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)EngineLoop.Clone(original, null, parent);
+        public static T Instantiate<T>(T original) where T : Object => (T)EngineLoop.Clone(original);
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            T clone = (T)EngineLoop.Clone(original, null, null);
+            T clone = (T)EngineLoop.Clone(original);
             EngineLoop.GameObjectOf(clone).transform.position = position;
             EngineLoop.GameObjectOf(clone).transform.localRotation = rotation;
             return clone;

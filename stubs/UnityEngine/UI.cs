@@ -147,13 +147,16 @@ namespace UnityEngine.UI
     {
         public Events.UnityEvent<float> onValueChanged = new Events.UnityEvent<float>();
         [SerializeField] float m_Value;
+        [SerializeField] float m_MinValue = 0, m_MaxValue = 1;
 
-        /// <summary>A new value calls onValueChanged, as a drag of the handle does.</summary>
+        /// <summary>A new value is clamped to the slider's range and calls onValueChanged, as a
+        /// drag of the handle does.</summary>
         public float value
         {
             get => m_Value;
             set
             {
+                value = Mathf.Clamp(value, m_MinValue, m_MaxValue);
                 if (m_Value != value)
                 {
                     m_Value = value;
