@@ -65,7 +65,7 @@ public abstract class BaseTrap : MonoBehaviour
         currentTile.trap = this;
         IsActioning = true;
         SaveTurnNum--;
-        SoundManager.PlaySFX(SoundManager.Load("TrapNumber", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("TrapNumber", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         // At zero the callback runs before DestroySelf. DieCorou sets IsDestroy one frame later,
         // so the guard in ActionCallBack still passes and the queue advances.
         if (SaveTurnNum <= 0)

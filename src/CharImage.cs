@@ -57,7 +57,7 @@ public class CharImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
         mMaterial.SetFloat("_EdgeDampRate", 1f);
 
         // 播放进入音效
-        SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "GameFramework/Audios/SFX"), 0.3f, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "/GameFramework/Audios/SFX"), 0.3f, 1, Camera.main.transform.position);
     }
     //移出描边
     public void OnPointerExit(PointerEventData eventData)
@@ -68,7 +68,7 @@ public class CharImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
     public void OnPointerClick(PointerEventData eventData)
     {
         //播放点击音效
-        SoundManager.PlaySFX(SoundManager.Load("ShowInfo", Application.dataPath + "GameFramework/Audios/SFX"), 0.3f, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("ShowInfo", Application.dataPath + "/GameFramework/Audios/SFX"), 0.3f, 1, Camera.main.transform.position);
 
         //显示角色文本信息
         if (!anim.GetCurrentAnimatorStateInfo(0).IsName("Char" + index + "Click"))

@@ -176,7 +176,7 @@ public class Cheer : MonoBehaviour
 			this.ShowHp();
 			base.Invoke("HideHp", 1.2f);
 			this.anim.SetTrigger("Hurt");
-			SoundManager.PlaySFX(SoundManager.Load("CheerHurt", string.Concat(Application.dataPath, "GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("CheerHurt", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
 			base.GetComponent<DOTweenAnimation>().DOPlay();
 			// Damage at or above current health kills; the death path does not write the saved
 			// currentHp, only the survive path does.
@@ -219,7 +219,7 @@ public class Cheer : MonoBehaviour
 	{
 		this.hp.SetHp(0);
 		this.anim.SetTrigger("Die");
-		SoundManager.PlaySFX(SoundManager.Load("CheerDie", string.Concat(Application.dataPath, "GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("CheerDie", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
 		yield return new WaitForSeconds(1f);
 		// Removal from CheerManager calls GameOver when the last hero is gone.
 		CheerManager.Instance.RemoveCheer(base.gameObject);
@@ -276,7 +276,7 @@ public class Cheer : MonoBehaviour
 	{
 		if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
 		{
-			SoundManager.PlaySFX(SoundManager.Load("Select", string.Concat(Application.dataPath, "GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("Select", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
 			// An orange or green tip on this hero's tile means it is a target of the active skill;
 			// clicking cancels the skill and re-enters as a plain select.
 			if ((this.currentTile.orangerTip.gameObject.activeSelf || this.currentTile.greenTip.gameObject.activeSelf) && !UIManager.Instance.IsShowingEnemy)
@@ -317,7 +317,7 @@ public class Cheer : MonoBehaviour
 		}
 		else
 		{
-			SoundManager.PlaySFX(SoundManager.Load("TileClick", string.Concat(Application.dataPath, "GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("TileClick", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
 		}
 	}
 
@@ -325,7 +325,7 @@ public class Cheer : MonoBehaviour
 	{
 		if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
 		{
-			SoundManager.PlaySFX(SoundManager.Load("SelectEnter", string.Concat(Application.dataPath, "GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("SelectEnter", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
 			this.spriteRend.material.SetFloat("_EdgeDampRate", 1f);
 			UIManager.Instance.ShowYellowCursor(this.currentTile);
 			if (!UIManager.Instance.IsShowingCheer && !UIManager.Instance.IsShowingTrap && !UIManager.Instance.IsShowingEnemy)
@@ -337,7 +337,7 @@ public class Cheer : MonoBehaviour
 		}
 		else
 		{
-			SoundManager.PlaySFX(SoundManager.Load("TileEnter", string.Concat(Application.dataPath, "GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("TileEnter", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
 		}
 	}
 

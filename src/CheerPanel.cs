@@ -88,7 +88,7 @@ public class CheerPanel : MonoBehaviour
     {
         // Each time the panel opens it reloads slots from PlayerPrefs and drops any drag that was
         // left showing.
-        SoundManager.PlaySFX(SoundManager.Load("OpenInventory", Application.dataPath + "GameFramework/Audios/SFX"), 0.5f, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("OpenInventory", Application.dataPath + "/GameFramework/Audios/SFX"), 0.5f, 1, Camera.main.transform.position);
         ReSetPackage();
         HidePickItem();
     }
@@ -96,7 +96,7 @@ public class CheerPanel : MonoBehaviour
     private void OnDisable()
     {
         HideToolTip();
-        SoundManager.PlaySFX(SoundManager.Load("CloseInventory", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("CloseInventory", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1, Camera.main.transform.position);
     }
 
     // 赋值
@@ -334,7 +334,7 @@ public class CheerPanel : MonoBehaviour
                 // key is not written here.
                 pickedPackageItem.Slot.PickItemRemove();
                 PlayerPrefs.DeleteKey("Item" + PackageSlotList.IndexOf(pickSlot));
-                SoundManager.PlaySFX(SoundManager.Load("UpLoadSkill", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+                SoundManager.PlaySFX(SoundManager.Load("UpLoadSkill", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
                 slot.SetSkillItem(PickedSkill.SkillItem);
             }
             HidePickSkill();
@@ -438,7 +438,7 @@ public class CheerPanel : MonoBehaviour
             PlayerPrefs.SetInt("Money", money);
             MoneyText.text ="$"+ money;
 
-            SoundManager.PlaySFX(SoundManager.Load("UseMoney", Application.dataPath + "GameFramework/Audios/SFX"), 0.2f, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("UseMoney", Application.dataPath + "/GameFramework/Audios/SFX"), 0.2f, 1, Camera.main.transform.position);
         }
     }
 

@@ -39,7 +39,7 @@ public class ElectTrap : BaseTrap
     IEnumerator AttackCorou()
     {
         GetComponent<Animator>().SetTrigger("Attack");
-        SoundManager.PlaySFX(SoundManager.Load("ElectTrapAttack", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("ElectTrapAttack", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         yield return new WaitForSeconds(AttackTime);
         // Hits both sides on every adjacent tile. Enemies already at 0 HP are skipped so they are
         // not damaged twice.
@@ -76,7 +76,7 @@ public class ElectTrap : BaseTrap
 
     public override void DestroySelf()
     {
-        SoundManager.PlaySFX(SoundManager.Load("TrapDie", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("TrapDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         base.DestroySelf();
     }
 }

@@ -197,7 +197,7 @@ public class Enemy : MonoBehaviour
         if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player
             || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
         {
-            SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
 
             if (!UIManager.Instance.IsShowingCheer && !UIManager.Instance.IsShowingTrap && !UIManager.Instance.IsShowingEnemy)
             {
@@ -211,7 +211,7 @@ public class Enemy : MonoBehaviour
         }
         else
         {
-            SoundManager.PlaySFX(SoundManager.Load("TileEnter", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("TileEnter", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         }
 
     }
@@ -245,7 +245,7 @@ public class Enemy : MonoBehaviour
         if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player
             || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
         {
-            SoundManager.PlaySFX(SoundManager.Load("Select", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Select", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
 
             if (CheerManager.Instance.IsSelectSkill && currentTile.orangerTip.gameObject.activeSelf)
             {
@@ -258,7 +258,7 @@ public class Enemy : MonoBehaviour
         }
         else
         {
-            SoundManager.PlaySFX(SoundManager.Load("TileClick", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("TileClick", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         }
 
     }
@@ -363,7 +363,7 @@ public class Enemy : MonoBehaviour
             ShowHp();
             Invoke("HideHp", 1.2f);
             anim.SetTrigger("Hurt");
-            SoundManager.PlaySFX(SoundManager.Load("MonsterHurt", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("MonsterHurt", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
 
             GetComponent<DG.Tweening.DOTweenAnimation>().DOPlay();
 
@@ -456,7 +456,7 @@ public class Enemy : MonoBehaviour
         IsDestroy = true;
 
         anim.SetTrigger("Die");
-        SoundManager.PlaySFX(SoundManager.Load("MonsterDie", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("MonsterDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
 
         yield return new WaitForSeconds(0.6f);
 
@@ -568,7 +568,7 @@ public class Enemy : MonoBehaviour
     {
         yield return new WaitForSeconds(WaitShowAttackRange);
 
-        SoundManager.PlaySFX(SoundManager.Load("ShowAttackRange", Application.dataPath + "GameFramework/Audios/SFX"), 0.1f, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("ShowAttackRange", Application.dataPath + "/GameFramework/Audios/SFX"), 0.1f, 1, Camera.main.transform.position);
 
         enemy.ShowAttackRange();
         yield return new WaitForSeconds(ShowAttackRangeTime);

@@ -120,7 +120,7 @@ public class EnemyManager : MonoBehaviour
 
             Destroy(Instantiate(EnemySpownFx, tile.transform.position, Quaternion.identity), 2);
 
-            SoundManager.PlaySFX(SoundManager.Load("MonsterSpown", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("MonsterSpown", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
 
             yield return new WaitForSeconds(0.3f);
 

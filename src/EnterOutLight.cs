@@ -13,13 +13,13 @@ public class EnterOutLight : MonoBehaviour, IPointerClickHandler, IPointerEnterH
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        SoundManager.PlaySFX(SoundManager.Load("ButtonClick", Application.dataPath + "GameFramework/Audios/SFX"), 0.7f, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("ButtonClick", Application.dataPath + "/GameFramework/Audios/SFX"), 0.7f, 1, Camera.main.transform.position);
     }
     public void OnPointerEnter(PointerEventData eventData)
     {
         // ButtonImage is set in Start, so a hover before Start would throw.
         ButtonImage.sprite = OutLight;
-        SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "GameFramework/Audios/SFX"), 0.5f, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "/GameFramework/Audios/SFX"), 0.5f, 1, Camera.main.transform.position);
     }
     public void OnPointerExit(PointerEventData eventData)
     {

@@ -12,13 +12,13 @@ public class EnterScale : MonoBehaviour, IPointerEnterHandler, IPointerExitHandl
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        SoundManager.PlaySFX(SoundManager.Load("Click", Application.dataPath + "GameFramework/Audios/SFX"), 0.7f, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("Click", Application.dataPath + "/GameFramework/Audios/SFX"), 0.7f, 1, Camera.main.transform.position);
     }
     public void OnPointerEnter(PointerEventData eventData)
     {
         // Each hover starts a new tween on top of any still running.
         gameObject.transform.DOScale(enterScale, scaleTime);
-        SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "GameFramework/Audios/SFX"), 0.5f, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "/GameFramework/Audios/SFX"), 0.5f, 1, Camera.main.transform.position);
     }
     public void OnPointerExit(PointerEventData eventData)
     {

@@ -89,10 +89,10 @@ public class FireTrap : BaseTrap
                 list[dir].HasTrap = true;
                 list[dir].CanPlace = false;
                 go.GetComponent<SpriteRenderer>().sortingOrder = list[dir].GetComponent<SpriteRenderer>().sortingOrder + 11;
-                SoundManager.PlaySFX(SoundManager.Load("FireSpown", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+                SoundManager.PlaySFX(SoundManager.Load("FireSpown", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
             }
         }
-        SoundManager.PlaySFX(SoundManager.Load("FireTrapDie", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("FireTrapDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         base.DestroySelf();
     }
 }

@@ -101,7 +101,7 @@ public class FireTrapSkill : Skill
             skillTargetTile.CanPlace = false;
 
             skillCheer.IsUsingSkill = false;
-            SoundManager.PlaySFX(SoundManager.Load("FireSpown", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("FireSpown", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 
         }
     }

@@ -109,7 +109,7 @@ public class Item
             case ItemType.Skill:
                 break;
             case ItemType.Medic:
-                SoundManager.PlaySFX(SoundManager.Load("UseLife", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+                SoundManager.PlaySFX(SoundManager.Load("UseLife", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
                 // Only these two potion names heal; any other medic gives no effect but is still
                 // removed.
                 if (Name == "生命药水")
@@ -124,7 +124,7 @@ public class Item
                 }
                 break;
             case ItemType.Treasure:
-                SoundManager.PlaySFX(SoundManager.Load("UseTreasure", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+                SoundManager.PlaySFX(SoundManager.Load("UseTreasure", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
                 switch (Name)
                 {
                     case "树妖的长寿宝典":

@@ -72,7 +72,7 @@ public class JumpMove : Skill
     //使用技能
     public override void UseSkill()
     {
-        SoundManager.PlaySFX(SoundManager.Load("CheerJump", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("CheerJump", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 
         //计算三个控制点
         mPath = BezierUtils.Instance.GetBeizerList(skillCheer.currentTile.transform.position,

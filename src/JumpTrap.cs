@@ -61,7 +61,7 @@ public class JumpTrap : BaseTrap
 
         Vector3 target = m_PathStack.Pop();
         triggerGo.transform.DOMove(target, MoveGoSpeed).onComplete = OnCompleteMoveGo;
-        SoundManager.PlaySFX(SoundManager.Load("JumpTrapTrigger", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("JumpTrapTrigger", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
     }
 
     private void OnCompleteMoveGo()
@@ -73,7 +73,7 @@ public class JumpTrap : BaseTrap
         }
         else
         {
-            SoundManager.PlaySFX(SoundManager.Load("Land", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Land", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
             // Landing back in place consumes the trap. Otherwise the trap survives and re-marks
             // its tile as occupied by a trap.
             if (targetTile.Equals(currentTile))
@@ -99,7 +99,7 @@ public class JumpTrap : BaseTrap
 
     public override void DestroySelf()
     {
-        SoundManager.PlaySFX(SoundManager.Load("TrapDie", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("TrapDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         base.DestroySelf();
     }
 }

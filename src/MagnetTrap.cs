@@ -36,7 +36,7 @@ public class MagnetTrap : BaseTrap
     IEnumerator AttractCorou()
     {
         anim.SetTrigger("Attract");
-        SoundManager.PlaySFX(SoundManager.Load("MagnetTrap", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("MagnetTrap", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         GameObject attractGo = null;
         // The last matching adjacent tile wins. Any Cheer takes priority over any Enemy.
         foreach (var tile in currentTile.nearTiles) 
@@ -86,7 +86,7 @@ public class MagnetTrap : BaseTrap
 
     public override void DestroySelf()
     {
-        SoundManager.PlaySFX(SoundManager.Load("TrapDie", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("TrapDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         base.DestroySelf();
     }
 }

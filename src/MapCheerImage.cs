@@ -32,7 +32,7 @@ public class MapCheerImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 	public void OnPointerEnter(PointerEventData eventData)
 	{
 		mMaterial.SetFloat("_EdgeDampRate",1);
-		SoundManager.PlaySFX(SoundManager.Load("SelectEnter",Application.dataPath+"GameFramework/Audios/SFX"),0.3f,1,Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("SelectEnter",Application.dataPath+"/GameFramework/Audios/SFX"),0.3f,1,Camera.main.transform.position);
 	}
 
 	public void OnPointerExit(PointerEventData eventData)
@@ -43,7 +43,7 @@ public class MapCheerImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 	public void OnPointerClick(PointerEventData eventData)
 	{
 		ParpertiesPanel.SetActive(true);
-		SoundManager.PlaySFX(SoundManager.Load("ShowInfo",Application.dataPath+"GameFramework/Audios/SFX"),0.3f,1,Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("ShowInfo",Application.dataPath+"/GameFramework/Audios/SFX"),0.3f,1,Camera.main.transform.position);
 		cheerName.text=CurrentInfo.Instance.chars[index].cheerName;
 		cheerHp.text=CurrentInfo.Instance.chars[index].currentHp+"/"+CurrentInfo.Instance.chars[index].maxHp;
 		cheerAttack.text=CurrentInfo.Instance.chars[index].attack;

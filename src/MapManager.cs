@@ -138,8 +138,7 @@ public class MapManager : MonoBehaviour
     IEnumerator MapToThing()
     {
         yield return new WaitForSeconds(1);
-        // The audio path has no separator between dataPath and "GameFramework".
-        SoundManager.PlaySFX(SoundManager.Load("Thing", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("Thing", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         MapPanel.GetComponent<MapPanel>().AddDay();
         FadeBlack(true);
         ThingPanel.SetActive(true);

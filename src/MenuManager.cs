@@ -126,7 +126,7 @@ public class MenuManager : MonoBehaviour {
 
 	public void SettingPanelTurnToStartPanel()
 	{
-		SoundManager.PlaySFX(SoundManager.Load("Close",Application.dataPath+"GameFramework/Audios/SFX"),0.3f,1,Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("Close",Application.dataPath+"/GameFramework/Audios/SFX"),0.3f,1,Camera.main.transform.position);
 		StartPanel.SetActive(true);
 		SettingPanel.SetActive(false);
 	}

@@ -95,7 +95,7 @@ public class Monster1 : Enemy
             SetDirection(moveTarget);
             transform.DOMove(moveTarget.transform.position, _moveSpeed).onComplete = OnMoveComplete;
             anim.SetBool("Move", true);
-            SoundManager.PlaySFX(SoundManager.Load("StepMove", Application.dataPath + "GameFramework/Audios/SFX"),
+            SoundManager.PlaySFX(SoundManager.Load("StepMove", Application.dataPath + "/GameFramework/Audios/SFX"),
                                  1, 1, Camera.main.transform.position);
         }
         else
@@ -117,7 +117,7 @@ public class Monster1 : Enemy
 
     public override void Attack()
     {
-        SoundManager.PlaySFX(SoundManager.Load("MonsterNearAttack", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("MonsterNearAttack", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         SetDirection(target.GetComponent<Cheer>().currentTile);
         anim.SetTrigger("Attack");
         StartCoroutine(AttackCorou());

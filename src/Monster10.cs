@@ -114,7 +114,7 @@ public class Monster10 : Enemy
                 SetDirection(next);
                 transform.DOMove(next.transform.position, _moveSpeed).onComplete = OnCompleteSingleTileMove;
                 anim.SetBool("Move", true);
-                SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "GameFramework/Audios/SFX"),
+                SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "/GameFramework/Audios/SFX"),
                                      1, 1, Camera.main.transform.position);
             }
             else
@@ -156,7 +156,7 @@ public class Monster10 : Enemy
             next = m_PathStack.Pop();
             SetDirection(next);
             transform.DOMove(next.transform.position, _moveSpeed).onComplete = OnCompleteSingleTileMove;
-            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "GameFramework/Audios/SFX"),
+            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "/GameFramework/Audios/SFX"),
                                  1, 1, Camera.main.transform.position);
         }
         else
@@ -168,7 +168,7 @@ public class Monster10 : Enemy
     public override void Attack()
     {
         anim.SetTrigger("Attack");
-        SoundManager.PlaySFX(SoundManager.Load("MonsterNearAttack", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("MonsterNearAttack", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         SetDirection(_target.GetComponent<Cheer>().currentTile);
         StartCoroutine(AttackCorou());
     }
@@ -227,7 +227,7 @@ public class Monster10 : Enemy
         if (_spownTrapTarget != null)
         {
             SetDirection(_spownTrapTarget);
-            SoundManager.PlaySFX(SoundManager.Load("Monster10Call", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Monster10Call", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
             _trapGo = Instantiate(trapPrefab, _spownTrapTarget.transform.position, Quaternion.identity);
             //获取陷阱脚本 赋值 和格子参考
             _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + 11;

@@ -216,7 +216,7 @@ public class Monster2 : Enemy
             SetDirection(moveTarget);
             transform.DOMove(moveTarget.transform.position, _moveSpeed).onComplete = OnMoveComplete;
             anim.SetBool("Move", true);
-            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "GameFramework/Audios/SFX"),
+            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "/GameFramework/Audios/SFX"),
                                  1, 1, Camera.main.transform.position);
         }
         else
@@ -236,7 +236,7 @@ public class Monster2 : Enemy
     {
         base.Attack();
         anim.SetBool("Attack", true);
-        SoundManager.PlaySFX(SoundManager.Load("Monster2Attack", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("Monster2Attack", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
         SetDirection(_target.GetComponent<Cheer>().currentTile);
         // The charge tweens onto the unit's own position first; damage and the step back run only
         // once it arrives.

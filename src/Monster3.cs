@@ -95,7 +95,7 @@ public class Monster3 : Enemy
         base.SpownTrap();
         if (currentTile != null && !currentTile.HasTrap)
         {
-            SoundManager.PlaySFX(SoundManager.Load("Monster3SpownTrap", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Monster3SpownTrap", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
 
             _trapGo = Instantiate(trapPrefab, currentTile.transform.position, Quaternion.identity);
             _trapGo.GetComponent<BaseTrap>().currentTile = currentTile;
@@ -126,7 +126,7 @@ public class Monster3 : Enemy
             transform.DOMove(moveTarget.transform.position, _moveSpeed).onComplete = OnFirstMoveComplete;
             anim.SetBool("Move", true);
 
-            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "GameFramework/Audios/SFX"),
+            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "/GameFramework/Audios/SFX"),
                                  1, 1, Camera.main.transform.position);
 
             // currentTile is still the start tile here, since MoveToTile runs only after both

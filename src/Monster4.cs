@@ -23,7 +23,7 @@ public class Monster4 : Enemy
                 }
                 else if (!NoSkill)
                 {
-                    SoundManager.PlaySFX(SoundManager.Load("Monster4SpownTrap", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+                    SoundManager.PlaySFX(SoundManager.Load("Monster4SpownTrap", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
                     // Each SpownTrap call starts its own WaitCorou that calls ActionEnd, so two
                     // traps give two ActionEnd calls in one turn.
                     SpownTrap();
@@ -161,12 +161,12 @@ public class Monster4 : Enemy
             SetDirection(moveTarget);
             transform.DOMove(moveTarget.transform.position, _moveSpeed).onComplete = OnMoveComplete;
             anim.SetBool("Move", true);
-            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "GameFramework/Audios/SFX"),
+            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "/GameFramework/Audios/SFX"),
                                  1, 1, Camera.main.transform.position);
         }
         else if (!NoSkill)
         {
-            SoundManager.PlaySFX(SoundManager.Load("Monster4SpownTrap", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Monster4SpownTrap", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
             SpownTrap();
             SpownTrap();
         }
@@ -188,7 +188,7 @@ public class Monster4 : Enemy
         //再召唤两个
         if (!NoSkill)
         {
-            SoundManager.PlaySFX(SoundManager.Load("Monster4SpownTrap", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Monster4SpownTrap", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
             SpownTrap();
             SpownTrap();
         }

@@ -255,7 +255,7 @@ public class Monster5 : Enemy
             // action.
             transform.DOMove(moveTarget.transform.position, _moveSpeed).onComplete = OnMoveComplete;
             anim.SetBool("Move", true);
-            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
         }
         else if (!NoSkill)
         {
@@ -274,7 +274,7 @@ public class Monster5 : Enemy
     }
     IEnumerator AttackCorou()
     {
-        SoundManager.PlaySFX(SoundManager.Load("MonsterRemoteAttack", Application.dataPath + "GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("MonsterRemoteAttack", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
         SetDirection(_target.GetComponent<Cheer>().currentTile);
         anim.SetBool("Attack", true);
         // The 0.3 s delay lets the attack animation wind up before the bullet appears. The 1 s

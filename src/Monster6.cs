@@ -129,7 +129,7 @@ public class Monster6 : Enemy
 
         if (_spownTrapTarget != null)
         {
-            SoundManager.PlaySFX(SoundManager.Load("Monster6SpownTrap", Application.dataPath + "GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Monster6SpownTrap", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
             SetDirection(_spownTrapTarget);
             _trapGo = Instantiate(trapPrefab, _spownTrapTarget.transform.position, Quaternion.identity);
             _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + 11;
@@ -171,7 +171,7 @@ public class Monster6 : Enemy
             SetDirection(moveTarget);
             transform.DOMove(moveTarget.transform.position, _moveSpeed).onComplete = OnMoveComplete;
             anim.SetBool("Move", true);
-            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
         }
         else if (!NoSkill)
         {

@@ -160,7 +160,7 @@ public class Monster8 : Enemy
             SetDirection(moveTarget);
             transform.DOMove(moveTarget.transform.position, _moveSpeed).onComplete = OnMoveComplete;
             anim.SetBool("Move", true);
-            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Move", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
         }
         else
         {
@@ -191,7 +191,7 @@ public class Monster8 : Enemy
     }
     IEnumerator AttackCorou()
     {
-        SoundManager.PlaySFX(SoundManager.Load("MonsterRemoteAttack", Application.dataPath + "GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("MonsterRemoteAttack", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
         anim.SetBool("Attack", true);
         SetDirection(_target.GetComponent<Cheer>().currentTile);
         yield return new WaitForSeconds(0.3f);

@@ -100,7 +100,7 @@ public class Monster9 : Enemy
             SetDirection(moveTarget);
             transform.DOMove(moveTarget.transform.position, _moveSpeed).onComplete = OnMoveComplete;
             anim.SetBool("Move", true);
-            SoundManager.PlaySFX(SoundManager.Load("StepMove", Application.dataPath + "GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("StepMove", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
         }
         else if (!NoSkill)
         {
@@ -114,7 +114,7 @@ public class Monster9 : Enemy
 
     public override void Attack()
     {
-        SoundManager.PlaySFX(SoundManager.Load("MonsterNearAttack", Application.dataPath + "GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("MonsterNearAttack", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
         SetDirection(_target.GetComponent<Cheer>().currentTile);
         anim.SetTrigger("Attack");
         StartCoroutine(AttackCorou());
@@ -176,7 +176,7 @@ public class Monster9 : Enemy
 
         if(_spownTrapTarget != null)
         {
-            SoundManager.PlaySFX(SoundManager.Load("Monster9SpownTrap", Application.dataPath + "GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Monster9SpownTrap", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
             SetDirection(_spownTrapTarget);
             _trapGo = Instantiate(trapPrefab, _spownTrapTarget.transform.position, Quaternion.identity);
             _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + 11;

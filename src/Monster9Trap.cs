@@ -67,7 +67,7 @@ public class Monster9Trap : BaseTrap
             }
             // The effect object is destroyed one second after it is spawned.
             Destroy(Instantiate(BoomFx, currentTile.transform.position, Quaternion.identity), 1f);
-            SoundManager.PlaySFX(SoundManager.Load("Monster9TrapBoom", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("Monster9TrapBoom", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
         }
     }
 }

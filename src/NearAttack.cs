@@ -40,7 +40,7 @@ public class NearAttack : Skill
         SetDemage(); 
 
          //播放对应语音文件
-        SoundManager.PlaySFX(SoundManager.Load("CheerNearAttack", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("CheerNearAttack", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 
         //触发攻击动画
         skillCheer.anim.SetTrigger("Attack");

@@ -32,7 +32,7 @@ public class OpenPackageButton : MonoBehaviour, IPointerClickHandler, IPointerEn
 	public void OnPointerEnter(PointerEventData eventData)
 	{
 		isShowToolTip = true;
-		SoundManager.PlaySFX(SoundManager.Load("SelectEnter",Application.dataPath+"GameFramework/Audios/SFX"),0.5f,1,Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("SelectEnter",Application.dataPath+"/GameFramework/Audios/SFX"),0.5f,1,Camera.main.transform.position);
 		tip.Show(text);
 
 		
@@ -49,7 +49,7 @@ public class OpenPackageButton : MonoBehaviour, IPointerClickHandler, IPointerEn
 	public void OnPointerClick(PointerEventData eventData)
 	{
 
-		SoundManager.PlaySFX(SoundManager.Load("Click",Application.dataPath+"GameFramework/Audios/SFX"),0.7f,1,Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("Click",Application.dataPath+"/GameFramework/Audios/SFX"),0.7f,1,Camera.main.transform.position);
 		
 	}
 }

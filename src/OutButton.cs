@@ -50,7 +50,7 @@ public class OutButton : MonoBehaviour, IPointerClickHandler, IPointerEnterHandl
 		PlayerPrefs.SetInt("ATime",PlayerPrefs.GetInt("ATime")+1);
 		MapManager.Instance.FadeBlack(false);
 		yield return new WaitForSeconds(1f);
-		SoundManager.PlaySFX(SoundManager.Load("MeetMonster",Application.dataPath+"GameFramework/Audios/SFX"),1f,1,Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("MeetMonster",Application.dataPath+"/GameFramework/Audios/SFX"),1f,1,Camera.main.transform.position);
 		MapPanel.Instance.AddDay();
 		OutTextTip.alpha=1;
 		OutTextTip.DOFade(0,1.5f);

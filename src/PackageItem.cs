@@ -53,7 +53,7 @@ public class PackageItem : MonoBehaviour, IPointerEnterHandler, IPointerDownHand
 	public void OnPointerEnter(PointerEventData eventData)
 	{
 		ItemImage.material.SetFloat("_EdgeDampRate",1);
-		SoundManager.PlaySFX(SoundManager.Load("SelectEnter",Application.dataPath+"GameFramework/Audios/SFX"),1f,1,Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("SelectEnter",Application.dataPath+"/GameFramework/Audios/SFX"),1f,1,Camera.main.transform.position);
 		CheerPanel.Instance.CurrentPI = this;
 	}
 

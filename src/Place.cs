@@ -83,7 +83,7 @@ public class Place : MonoBehaviour
             CanPlace = true;
             ShowCanPlace();
         }
-        SoundManager.PlaySFX(SoundManager.Load("CheerLand", Application.dataPath + "GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("CheerLand", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
     }
     public void ShowPlaceGoTip(Tile tile)
     {

@@ -70,7 +70,7 @@ public class RemoteAttackSkill : Skill
         SetDemage();
 
         //播放对应的音频
-        SoundManager.PlaySFX(SoundManager.Load("CheerRemoteAttack", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("CheerRemoteAttack", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 
         //使用完技能设置状态
         skillCheer.IsUsingSkill = false;

@@ -64,7 +64,7 @@ public class RemoteTrap : BaseTrap
 
 	public override void DestroySelf()
 	{
-		SoundManager.PlaySFX(SoundManager.Load("TrapDie", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("TrapDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 		base.DestroySelf();
 	}
 
@@ -75,7 +75,7 @@ public class RemoteTrap : BaseTrap
 		// The sprite is flipped so that the trap faces the target along the x axis.
 		spriteRend.flipX = target.transform.position.x < transform.position.x;
 
-		SoundManager.PlaySFX(SoundManager.Load("RemoteTrapAttack", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("RemoteTrapAttack", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 
 		yield return new WaitForSeconds(AttackTime);
 		GameObject BulletGo = Instantiate(FireBullet, transform.position, Quaternion.identity);

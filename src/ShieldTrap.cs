@@ -47,7 +47,7 @@ public class ShieldTrap : BaseTrap
 		if (shieldTarget != null)
 		{
 			anim.SetTrigger("Attack");
-			SoundManager.PlaySFX(SoundManager.Load("ShieldTrap", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("ShieldTrap", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 
 			StartCoroutine(AttackCorou());
 
@@ -68,7 +68,7 @@ public class ShieldTrap : BaseTrap
 
 	public override void DestroySelf()
 	{
-		SoundManager.PlaySFX(SoundManager.Load("TrapDie", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("TrapDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 		base.DestroySelf();
 	}
 

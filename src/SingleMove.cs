@@ -39,7 +39,7 @@ public class SingleMove : Skill
         // base.UseSkill already sets direction; it is set once more below.
         base.UseSkill();
 
-        SoundManager.PlaySFX(SoundManager.Load("StepMove",Application.dataPath+"GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("StepMove",Application.dataPath+"/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
         //让角色开始动  通过动画判断当前人物移动的方位 使用不同动画
         skillCheer.anim.SetBool("Move", true);
 

@@ -36,7 +36,7 @@ public class Skill : MonoBehaviour
             CheerManager.Instance.DisSkill();
         }
 
-        SoundManager.PlaySFX(SoundManager.Load("SelectSkill",Application.dataPath+"GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("SelectSkill",Application.dataPath+"/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 	}
 
 	// 使用技能
@@ -62,7 +62,7 @@ public class Skill : MonoBehaviour
     public void SpownTrap()
     {
         //生成预制体并放到释放陷阱的位置
-        SoundManager.PlaySFX(SoundManager.Load("ThrowTrap", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("ThrowTrap", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 
         // Spawns on the caster's tile; the arc below carries it to the target.
         trapGo= Instantiate(TrapPrefab, skillCheer.currentTile.transform.position, Quaternion.identity);
@@ -123,7 +123,7 @@ public class Skill : MonoBehaviour
         else
         {
             //移动完成刷新当前方块的位置
-            SoundManager.PlaySFX(SoundManager.Load("TrapLand", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("TrapLand", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 
             // Trap and tile are linked only on landing, so during flight the target tile reports
             // no trap.

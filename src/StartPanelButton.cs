@@ -16,14 +16,14 @@ public class StartPanelButton : MonoBehaviour,IPointerEnterHandler,IPointerExitH
     {
         // The clip name comes from the inspector field, so each button can play its own click
         // sound at volume 0.7.
-        SoundManager.PlaySFX(SoundManager.Load(OnClickPlayerSound, Application.dataPath + "GameFramework/Audios/SFX"),0.7f,1f,Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load(OnClickPlayerSound, Application.dataPath + "/GameFramework/Audios/SFX"),0.7f,1f,Camera.main.transform.position);
         gameObject.transform.DOScale(Vector3.one,scaleTime);
     }
 
     public void OnPointerEnter(PointerEventData eventData)
     {
         gameObject.transform.DOScale(enterScale, scaleTime);
-        SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "GameFramework/Audios/SFX"), 0.5f, 1f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "/GameFramework/Audios/SFX"), 0.5f, 1f, Camera.main.transform.position);
     }
 
     public void OnPointerExit(PointerEventData eventData)

@@ -22,6 +22,6 @@ public class StoneTrap : BaseTrap
 	public override void DestroySelf()
 	{
 		base.DestroySelf();
-		SoundManager.PlaySFX(SoundManager.Load("StoneDie", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("StoneDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 	}
 }

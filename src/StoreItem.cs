@@ -43,7 +43,7 @@ public class StoreItem : MonoBehaviour,IPointerEnterHandler,IPointerClickHandler
 
     public void OnPointerEnter(PointerEventData eventData)
     {
-        SoundManager.PlaySFX(SoundManager.Load("SelectEnter",Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("SelectEnter",Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
         StorePanel.Instance.ShowToolTip(item.GetToolTipTextInStore());
     }
     public void OnPointerExit(PointerEventData eventData)

@@ -196,7 +196,7 @@ public class StorePanel : MonoBehaviour
 
     public void OnClickSure()
     {
-        SoundManager.PlaySFX(SoundManager.Load("UseMoney", Application.dataPath + "GameFramework/Audios/SFX"), 0.3f, 1f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("UseMoney", Application.dataPath + "/GameFramework/Audios/SFX"), 0.3f, 1f, Camera.main.transform.position);
         // Uses the money and price captured in BuyItem, so a confirm always applies to the last
         // item clicked.
         PlayerPrefs.SetInt("Money", _Count - _Number);

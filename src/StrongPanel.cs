@@ -106,7 +106,7 @@ public class StrongPanel : MonoBehaviour
 
     public void OnClickSureYes()
     {
-        SoundManager.PlaySFX(SoundManager.Load("UpParperties", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("UpParperties", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
         isAdded = true;
         SureTip.SetActive(false);
         // Money is taken from PlayerPrefs rather than the label; both are updated to the same

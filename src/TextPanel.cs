@@ -53,7 +53,7 @@ public class TextPanel : MonoBehaviour
             }
             else
             {
-                SoundManager.PlaySFX(SoundManager.Load("Text", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+                SoundManager.PlaySFX(SoundManager.Load("Text", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
                  mContent = mContents[mContentsIndex];
                 SetContent();
             }

@@ -199,7 +199,7 @@ public class Tile : MonoBehaviour
             }
             else
             {
-                SoundManager.PlaySFX(SoundManager.Load("TileEnter", Application.dataPath + "GameFramework/Audios/SFX"), 0.3f, 1f, Camera.main.transform.position);
+                SoundManager.PlaySFX(SoundManager.Load("TileEnter", Application.dataPath + "/GameFramework/Audios/SFX"), 0.3f, 1f, Camera.main.transform.position);
 
                 //显示小人摆放的预期图片
                 if (TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
@@ -304,7 +304,7 @@ public class Tile : MonoBehaviour
             }
             // The click sound plays before the hover hints are cleared, and these steps also run
             // when the tile is occupied.
-            SoundManager.PlaySFX(SoundManager.Load("TileClick", Application.dataPath + "GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
+            SoundManager.PlaySFX(SoundManager.Load("TileClick", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
             //隐藏陷阱释放范围
             if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player)
             {

@@ -65,7 +65,7 @@ public class TurnManager : MonoBehaviour {
         // and the placement highlights appear.
         TurnPhaseTip.DOFade(0, 1.5f);
         TurnPhaseTip.transform.DOMove(PlaceTipShowTrans.position, 1.5f).OnComplete(OnCompletePlaceTipMove);
-        SoundManager.PlaySFX(SoundManager.Load("TurnNextPhase", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("TurnNextPhase", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
     }
 
     /// <summary>
@@ -180,7 +180,7 @@ public class TurnManager : MonoBehaviour {
         // The phase's own actions start only after this 1.5s move completes and the 0.5s wait in
         // HidePlaceTip ends, so units act about 2s after the phase changes.
         TurnPhaseTip.transform.DOMove(PlaceTipShowTrans.position, 1.5f).OnComplete(OnCompleteShowTurnPhaseTipMove);
-        SoundManager.PlaySFX(SoundManager.Load("TurnNextPhase", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("TurnNextPhase", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
     }
 
     void OnCompletePlaceTipMove()

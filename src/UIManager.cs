@@ -637,7 +637,7 @@ public class UIManager : MonoBehaviour {
         }
         // Setting End makes TurnManager.NextPhase stop all further phase changes.
         TurnManager.Instance.balletPhase = TurnManager.BalletPhase.End;
-        SoundManager.PlaySFX(SoundManager.Load("Win", Application.dataPath + "GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
+        SoundManager.PlaySFX(SoundManager.Load("Win", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
     }
 
     void ShowAwardPanel()
