@@ -171,7 +171,7 @@ public class Cheer : MonoBehaviour
 
 	public void BeDemage(int demage)
 	{
-		if (demage > 0)
+		if (demage > 0 && this.currentHp > 0)
 		{
 			this.ShowHp();
 			base.Invoke("HideHp", 1.2f);

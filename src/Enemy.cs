@@ -357,8 +357,8 @@ public class Enemy : MonoBehaviour
 
     public void BeDemage(int demage)
     {
-        //伤害值大于0才会进入
-        if (demage > 0)
+        //伤害值大于0且未死亡才会进入
+        if (demage > 0 && currentHp > 0)
         {
             ShowHp();
             Invoke("HideHp", 1.2f);

@@ -39,10 +39,10 @@ public class JumpTrap : BaseTrap
             originTile = triggerGo.GetComponent<Enemy>().LastMoveTile;
         }
         int dir = TilesManager.Instance.GetDirection(originTile, currentTile);
+        // With no direction (dir is -1) there is no landing tile.
+        targetTile = null;
         if (dir != -1)
         {
-            // targetTile is a field that is not cleared between triggers. When dir is -1, the
-            // previous target may be reused, subject to the CanMove check.
             targetTile = TilesManager.Instance.GetNearTile(currentTile, dir);
         }
         // A blocked or missing landing tile makes the unit hop back onto this tile.

@@ -80,10 +80,8 @@ public class Monster1 : Enemy
         foreach (var tmp in currentTile.nearTiles)
         {
             float dis = TilesManager.Instance.TileDistance(_target.GetComponent<Cheer>().currentTile, tmp);
-            // && binds tighter than ||, so a tile holding a non-enemy trap is taken whatever its
-            // distance, and the last such tile checked wins.
-            if (dis < minDis && tmp.CanMove && !tmp.HasTrap
-                || tmp.HasTrap && !tmp.trap.IsEnemyTrap && tmp.CanMove)
+            if (dis < minDis && (tmp.CanMove && !tmp.HasTrap
+                || tmp.HasTrap && !tmp.trap.IsEnemyTrap && tmp.CanMove))
             {
                 minDis = dis;
                 moveTarget = tmp;

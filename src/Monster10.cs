@@ -86,8 +86,8 @@ public class Monster10 : Enemy
             foreach (var tmp in CheerManager.Instance.Cheers[i].GetComponent<Cheer>().currentTile.nearTiles)
             {
                 float dis = TilesManager.Instance.TileDistance(_target.GetComponent<Cheer>().currentTile, tmp);
-                if (dis < minDis && tmp.CanMove && !tmp.HasTrap
-                    || tmp.HasTrap && !tmp.trap.IsEnemyTrap && tmp.CanMove)
+                if (dis < minDis && (tmp.CanMove && !tmp.HasTrap
+                    || tmp.HasTrap && !tmp.trap.IsEnemyTrap && tmp.CanMove))
                 {
                     minDis = dis;
                     moveTarget = tmp;

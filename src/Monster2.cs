@@ -138,6 +138,7 @@ public class Monster2 : Enemy
             return;
         }
         base.SpownTrap();
+        _spownTrapTarget = null;
         List<Tile> moveableTile = new List<Tile>();
         // Trap tiles are gathered from the ring two steps out, and Contains stops a tile shared by
         // two neighbours from being listed twice.
@@ -203,8 +204,8 @@ public class Monster2 : Enemy
         foreach (var tmp in currentTile.nearTiles)
         {
             float dis = TilesManager.Instance.TileDistance(_target.GetComponent<Cheer>().currentTile, tmp);
-            if (dis < minDis && tmp.CanMove && !tmp.HasTrap
-                || tmp.HasTrap && !tmp.trap.IsEnemyTrap && tmp.CanMove)
+            if (dis < minDis && (tmp.CanMove && !tmp.HasTrap
+                || tmp.HasTrap && !tmp.trap.IsEnemyTrap && tmp.CanMove))
             {
                 minDis = dis;
                 moveTarget = tmp;

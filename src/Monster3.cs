@@ -112,8 +112,8 @@ public class Monster3 : Enemy
         foreach (var tmp in currentTile.nearTiles)
         {
             float dis = TilesManager.Instance.TileDistance(_target.GetComponent<Cheer>().currentTile, tmp);
-            if (dis < minDis && tmp.CanMove && !tmp.HasTrap
-                || tmp.HasTrap && !tmp.trap.IsEnemyTrap && tmp.CanMove)
+            if (dis < minDis && (tmp.CanMove && !tmp.HasTrap
+                || tmp.HasTrap && !tmp.trap.IsEnemyTrap && tmp.CanMove))
             {
                 minDis = dis;
                 moveTarget = tmp;
@@ -167,7 +167,7 @@ public class Monster3 : Enemy
 
 
         if (IsDestroy)
-        { yield return null; }
+        { yield break; }
         bool hasSuitMoveNearTile = false;
         List<Tile> SuitMoveNearTile = new List<Tile>();
         for (int i = 0; i < currentTile.nearTiles.Count; i++)

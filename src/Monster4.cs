@@ -146,10 +146,8 @@ public class Monster4 : Enemy
         foreach (var tmp in currentTile.nearTiles)
         {
             float dis = TilesManager.Instance.TileDistance(_target.GetComponent<Cheer>().currentTile, tmp);
-            // As in the other monsters, && binds first, so a tile holding a non-enemy trap is
-            // taken whatever its distance.
-            if (dis > minDis && tmp.CanMove && !tmp.HasTrap
-                || tmp.HasTrap && !tmp.trap.IsEnemyTrap && tmp.CanMove)
+            if (dis > minDis && (tmp.CanMove && !tmp.HasTrap
+                || tmp.HasTrap && !tmp.trap.IsEnemyTrap && tmp.CanMove))
             {
                 minDis = dis;
                 moveTarget = tmp;

@@ -170,6 +170,7 @@ public class Monster5 : Enemy
             return;
         }
         base.SpownTrap();
+        _spownTrapTarget = null;
         List<Tile> tiles = new List<Tile>();
         for (int i = 0; i < currentTile.nearTiles.Count; i++)
         {
@@ -207,8 +208,6 @@ public class Monster5 : Enemy
             }
         }
 
-        // _spownTrapTarget is not reset in this class, so a tile from an earlier call can remain
-        // here when both searches come up empty.
         if(_spownTrapTarget != null)
         {
             SetDirection(_spownTrapTarget);
@@ -240,9 +239,7 @@ public class Monster5 : Enemy
         foreach (Tile nearTile in currentTile.nearTiles)
         {
             float curDis = TilesManager.Instance.TileDistance(_target.GetComponent<Cheer>().currentTile, nearTile);
-            // Because && binds tighter than ||, a tile holding a non-enemy trap is accepted even
-            // when it is not closer than the current best.
-            if (curDis < minDis && (nearTile.CanMove && !nearTile.HasTrap) || (nearTile.HasTrap && !nearTile.trap.IsEnemyTrap && nearTile.CanMove))
+            if (curDis < minDis && ((nearTile.CanMove && !nearTile.HasTrap) || (nearTile.HasTrap && !nearTile.trap.IsEnemyTrap && nearTile.CanMove)))
             {
                 minDis = curDis;
                 moveTarget = nearTile;

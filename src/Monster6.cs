@@ -92,6 +92,7 @@ public class Monster6 : Enemy
             return;
         }
         base.SpownTrap();
+        _spownTrapTarget = null;
         List<Tile> tiles = new List<Tile>();
         for (int i = 0; i < currentTile.nearTiles.Count; i++)
         {
@@ -158,9 +159,7 @@ public class Monster6 : Enemy
         foreach (Tile nearTile in currentTile.nearTiles)
         {
             float curDis = TilesManager.Instance.TileDistance(_target.GetComponent<Cheer>().currentTile, nearTile);
-            // Because of the && and || grouping, a tile with a hero-side trap is accepted even
-            // when it is not the farthest.
-            if (curDis > maxDis && (nearTile.CanMove && !nearTile.HasTrap) || (nearTile.HasTrap && !nearTile.trap.IsEnemyTrap && nearTile.CanMove))
+            if (curDis > maxDis && ((nearTile.CanMove && !nearTile.HasTrap) || (nearTile.HasTrap && !nearTile.trap.IsEnemyTrap && nearTile.CanMove)))
             {
                 maxDis = curDis;
                 moveTarget = nearTile;

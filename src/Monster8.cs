@@ -147,9 +147,7 @@ public class Monster8 : Enemy
         foreach (Tile nearTile in currentTile.nearTiles)
         {
             float curDis = TilesManager.Instance.TileDistance(_target.GetComponent<Cheer>().currentTile, nearTile);
-            // Because of the && and || grouping, a tile holding a hero-side trap is accepted
-            // regardless of distance.
-            if (curDis < minDis && (nearTile.CanMove && !nearTile.HasTrap) || (nearTile.HasTrap && !nearTile.trap.IsEnemyTrap && nearTile.CanMove))
+            if (curDis < minDis && ((nearTile.CanMove && !nearTile.HasTrap) || (nearTile.HasTrap && !nearTile.trap.IsEnemyTrap && nearTile.CanMove)))
             {
                 minDis = curDis;
                 moveTarget = nearTile;

@@ -88,8 +88,7 @@ public class Monster9 : Enemy
         foreach(Tile nearTile in currentTile.nearTiles)
         {
             float curDis = TilesManager.Instance.TileDistance(_target.GetComponent<Cheer>().currentTile, nearTile);
-            // The operator grouping lets a tile with a hero-side trap win regardless of distance.
-            if(curDis < minDis && (nearTile.CanMove && !nearTile.HasTrap) || (nearTile.HasTrap && !nearTile.trap.IsEnemyTrap && nearTile.CanMove))
+            if(curDis < minDis && ((nearTile.CanMove && !nearTile.HasTrap) || (nearTile.HasTrap && !nearTile.trap.IsEnemyTrap && nearTile.CanMove)))
             {
                 minDis = curDis;
                 moveTarget = nearTile;

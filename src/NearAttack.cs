@@ -74,9 +74,8 @@ public class NearAttack : Skill
                 skillTargetTile.current.GetComponent<Enemy>().BeDemage(Demage);
             }
             //角色专精是否是强健体魄
-            if(skillCheer.talent== "强健体魄：每次攻击怪物后可恢复1点生命")
+            if(skillCheer.talent== "强健体魄：每次攻击怪物后可恢复1点生命" && skillTargetTile.HasEnemy)
             {
-                // Heals whenever the tile has an occupant, teammate or enemy.
                 skillCheer.AddHp(1,0.2f);
             }
 

@@ -81,7 +81,7 @@ public class RemoteAttackSkill : Skill
         bulletGo.GetComponent<Bullet>().Demage = Demage;
         bulletGo.GetComponent<Bullet>().Move(skillCheer.currentTile, skillTargetTile, mSingleMoveTime);
 
-        if (skillCheer.talent == "强健体魄：每次攻击怪物后可恢复1点生命" && skillTargetTile.current!=null)
+        if (skillCheer.talent == "强健体魄：每次攻击怪物后可恢复1点生命" && skillTargetTile.HasEnemy)
         {
             // Heal delay is TileDistance × mSingleMoveTime: a distance of 3 at 0.1 s gives 0.3 s.
             skillCheer.AddHp(1, TilesManager.Instance.TileDistance(skillCheer.currentTile, skillTargetTile) * mSingleMoveTime);

@@ -308,9 +308,8 @@ public class TilesManager : MonoBehaviour
 
 			for (int i = 0, count = openList.Count; i < count; i++)
 			{
-				// Candidates are compared on both F and H. If no entry is strictly better on both,
-				// openList[0] is kept.
-				if (openList[i].FValue <= currentTile.FValue &&
+				// The lowest F is taken, and of equal F the lowest H.
+				if (openList[i].FValue < currentTile.FValue || openList[i].FValue == currentTile.FValue &&
 					openList[i].HValue < currentTile.HValue)
 				{
 					currentTile = openList[i];

@@ -177,8 +177,12 @@ public class BattleTests
         s.Arrange(Heroes, (1, 0, -1), (-1, 0, 1));
         EnemyManager.Instance.enemys.ForEach(e => e.currentHp = 2);
         int award = UIManager.Instance.AwardMoney;
+        Enemy last = Session.Tile(-1, 0, 1).current.GetComponent<Enemy>();
         s.Do("click tile:0,0,0", "key Alpha2", "click tile:1,0,-1", "wait 1");
-        s.Do("click tile:-1,-1,2", "key Alpha2", "click tile:-1,0,1", "wait 1");
+        s.Do("click tile:-1,-1,2", "key Alpha2", "click tile:-1,0,1", "wait 0.3");
+        // A hit on the dying enemy does not finish the level a second time.
+        last.BeDemage(1);
+        s.Do("wait 0.7");
 
         Assert.Empty(EnemyManager.Instance.enemys);
         Assert.True(Session.Active("Canvas/AwardPanel"));

@@ -266,6 +266,11 @@ public class TurnTests
         s.Do("wait 0.8");
         Assert.Same(T(0, -1, 1), jumper.currentTile);
         Assert.True(T(1, -1, 0).HasTrap);
+        // From a tile off its lines the trap has no direction and throws the unit back onto itself.
+        jumper.MoveToTile(T(0, -2, 2));
+        jumper.MoveToTile(T(1, -1, 0));
+        s.Do("wait 0.8");
+        Assert.Same(T(1, -1, 0), jumper.currentTile);
 
         Cheer hero = Session.Hero(0);
         BaseTrap stone = Session.Lay(Session.SkillTrap("StoneSkill"), 1, 0, -1);
@@ -425,11 +430,34 @@ public class TurnTests
     }
 
     [Fact]
+    public void MonstersStepByDistancePastHeroTrapsAndOneThatDiesOnItsFirstStepStops()
+    {
+        using Session s = new Session();
+        s.Arrange(Heroes, (2, 0, -2), (2, -2, 0));
+        Session.ClearEnemies();
+        Enemy walker = Session.Spawn(1, 2, -2, 0), tree = Session.Spawn(4, 1, 1, -2), layer = Session.Spawn(3, 0, -2, 2);
+        s.Do("wait 0.1");
+        Session.Lay(Session.SkillTrap("FireTrapSkill"), 1, -2, 1);
+        Session.Lay(Session.SkillTrap("FireTrapSkill"), 1, 0, -1);
+        Session.Lay(Session.SkillTrap("FireTrapSkill"), 0, -1, 1).Demage = 9;
+
+        s.EndTurn();
+
+        Assert.Same(T(1, -1, 0), walker.currentTile);
+        Assert.Equal(2, TilesManager.Instance.TileDistance(tree.currentTile, T(0, 0, 0)));
+        Assert.True(layer.IsDestroy);
+        Assert.IsType<FireTrap>(T(0, -1, 1).trap);
+        Assert.DoesNotContain("Exception", s.Output);
+    }
+
+    [Fact]
     public void FleeingMonstersStepAwayAndThePathfinderWalksToAHero()
     {
         using Session s = new Session();
         s.Arrange(Heroes, (2, 0, -2), (2, -2, 0));
         Session.ClearEnemies();
+        T(0, -1, 1).CanMove = false;
+        Assert.Equal(6, TilesManager.Instance.SearchPath(T(-2, 1, 1), T(2, -1, -1)).Count);
         Enemy tree = Session.Spawn(4, 1, 0, -1), boss = Session.Spawn(10, 2, -2, 0);
         Tile[] wall = { T(1, -1, 0), T(1, -2, 1), T(0, -1, 1) };
         foreach (Tile t in wall)
