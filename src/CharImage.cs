@@ -44,9 +44,8 @@ public class CharImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
     //开始
     void Start()
     {
-        // Reading Image.material hands back the material shared by every image that uses it, so
-        // the outline set here shows on all of them, not only this portrait.
-        mMaterial = charImage.material;
+        // A copy of the shared material, so the outline shows on this portrait only.
+        mMaterial = charImage.material = new Material(charImage.material);
         // Starts with no outline until the pointer enters.
         mMaterial.SetFloat("_EdgeDampRate", 0f);
     }

@@ -143,9 +143,8 @@ public class CheerPanel : MonoBehaviour
         if (IsPickSkill)
         {
             Vector2 position;
-            // Follows the first touch only; GetTouch(0) throws when no finger is down, so a pick
-            // flag must not stay set without a touch.
-            Vector2 touchPosition = (Vector2)Input.GetTouch(0).position;
+            // Follows the pointer.
+            Vector2 touchPosition = (Vector2)Input.mousePosition;
             // The null camera fits a Screen Space Overlay canvas.
             RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, touchPosition, null, out position);
             PickedSkill.SetLocalPosition(position);
@@ -154,7 +153,7 @@ public class CheerPanel : MonoBehaviour
         if (IsPickItem)
         {
             Vector2 position;
-            Vector2 touchPosition = (Vector2)Input.GetTouch(0).position;
+            Vector2 touchPosition = (Vector2)Input.mousePosition;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, touchPosition, null, out position);
             PickedItem.SetLocalPosition(position);
         }

@@ -183,11 +183,14 @@ public class CurrentInfo : MonoBehaviour
 			PlayerPrefs.SetString(string.Concat("Cheer", i, "Talent"), this.chars[i].talent);
 			for (int j = 0; j < 3; j++)
 			{
-				// Empty slots are skipped, so an earlier saved skill in that slot is left in
-				// PlayerPrefs and will load again.
+				// An empty slot deletes the skill saved for it earlier.
 				if (this.chars[i].skill[j] != null && this.chars[i].skill[j] != string.Empty)
 				{
 					PlayerPrefs.SetString(string.Concat(new object[] { "Cheer", i, "Skill", j }), this.chars[i].skill[j]);
+				}
+				else
+				{
+					PlayerPrefs.DeleteKey(string.Concat(new object[] { "Cheer", i, "Skill", j }));
 				}
 			}
 		}

@@ -23,9 +23,8 @@ public class MapCheerImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHa
 
 	void Start()
 	{
-		// Reading Image.material gives the shared material, so changing _EdgeDampRate here affects
-		// every Image using it, not just this one.
-		mMaterial=cheerImage.material;
+		// A copy of the shared material, so the outline lights only this portrait.
+		mMaterial=cheerImage.material=new Material(cheerImage.material);
 		mMaterial.SetFloat("_EdgeDampRate",0);
 	}
 

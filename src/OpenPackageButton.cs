@@ -20,8 +20,7 @@ public class OpenPackageButton : MonoBehaviour, IPointerClickHandler, IPointerEn
 		if(isShowToolTip)
 		{
 		    Vector2 localPosition;
-		    // Uses the first touch, so this throws when no finger is down, e.g. with a mouse.
-		    Vector3 screenPoint = Input.GetTouch(0).position;
+		    Vector3 screenPoint = Input.mousePosition;
 		    // The null camera fits only a Screen Space Overlay canvas.
 		    RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, screenPoint, null, out localPosition);
 		    tip.SetLocalPosition(localPosition);

@@ -33,9 +33,8 @@ public class RelaxButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 			MapManager.Instance.FadeBlack(false);
 			StartCoroutine(Relax());
 		}
-		else
+		else if(PlayerPrefs.GetInt("Supply")<3)
 		{
-			// Also shown when a click is only blocked by IsClick.
 			MapPanel.Instance.ShowNoSupply();
 		}
 	}

@@ -18,9 +18,8 @@ public class StoreButton : MonoBehaviour, IPointerClickHandler,IPointerEnterHand
             MapManager.Instance.MapTurnToShop();
             StoreTip.alpha = 0;
         }
-        else
+        else if (PlayerPrefs.GetInt("Supply") < 3)
         {
-            // The no-supply message also shows when the map is only busy.
             MapPanel.Instance.ShowNoSupply();
         }
     }

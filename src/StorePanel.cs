@@ -53,9 +53,8 @@ public class StorePanel : MonoBehaviour
         if (isShowToolTip)
         {
             Vector2 localPosition;
-            // The tooltip follows the first touch, not the mouse; with no active touch GetTouch
-            // throws.
-            Vector3 mousePos = Input.GetTouch(0).position;
+            // The tooltip follows the pointer.
+            Vector3 mousePos = Input.mousePosition;
             RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform,
                 mousePos, null, out localPosition);
             ToolTip.SetLocalPosition(localPosition);

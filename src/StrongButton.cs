@@ -11,15 +11,13 @@ public class StrongButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHan
     public CanvasGroup StrongTip;
     public void OnPointerClick(PointerEventData eventData)
     {
-        // Both a busy map and low supply fall into the else branch, so each shows the no-supply
-        // message.
         if (!MapManager.Instance.IsClick && PlayerPrefs.GetInt("Supply") >= 3)
         {
             MapManager.Instance.IsClick = true;
             MapManager.Instance.MapTurnToStrong();
             StrongTip.alpha = 0;
         }
-        else
+        else if (PlayerPrefs.GetInt("Supply") < 3)
         {
             MapPanel.Instance.ShowNoSupply();
         }

@@ -260,10 +260,10 @@ public class UIManager : MonoBehaviour {
         {
             CancleSelect();
         }
-        // The yellow cursor follows the first touch point, shifted by YellowCursorOffset.
+        // The yellow cursor follows the pointer, shifted by YellowCursorOffset.
         if (isShowYellowCursor)
         {
-            Vector2 InputPosition = Input.GetTouch(0).position;
+            Vector2 InputPosition = Input.mousePosition;
             yellowCursorSprite.gameObject.transform.position = Camera.main.ScreenToWorldPoint(InputPosition) + YellowCursorOffset;
         }
 

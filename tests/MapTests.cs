@@ -395,6 +395,7 @@ public class MapTests
         Drag(s, "Canvas/CheerPanel/Cheer1Skill2/Skill(Clone)", "Canvas/CheerPanel/Bag/Slot0");
         s.Do("click Canvas/CheerPanel/CloseBtn", "enter Canvas/MapPanel/Hero1");
         Assert.Equal(1, Session.Get<Image>("Canvas/MapPanel/Hero1").material.GetFloat("_EdgeDampRate"));
+        Assert.Equal(0, Session.Get<Image>("Canvas/MapPanel/Hero0").material.GetFloat("_EdgeDampRate"));
         s.Do("click Canvas/MapPanel/Hero1");
         Assert.Equal(new[] { "杰拉德", "8/8", "4", "单步移动,远程攻击" }, new[] { "Name", "Life", "Attack", "Skills" }.Select(t => Text("Canvas/MapPanel/HeroInfo/" + t)));
 

@@ -57,6 +57,7 @@ public class MenuTests
         s.Do("click Canvas/StartPanel/StartBtn", "wait 2.5", "enter Canvas/SelectPanel/Hero2");
         Material outline = Session.Get<Image>("Canvas/SelectPanel/Hero2").material;
         Assert.Equal(1, outline.GetFloat("_EdgeDampRate"));
+        Assert.Equal(0, Session.Get<Image>("Canvas/SelectPanel/Hero0").material.GetFloat("_EdgeDampRate"));
         s.Do("exit Canvas/SelectPanel/Hero2");
         Assert.Equal(0, outline.GetFloat("_EdgeDampRate"));
 

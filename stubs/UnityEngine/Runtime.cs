@@ -37,11 +37,6 @@ namespace UnityEngine
         None, Space, Escape, Q, Alpha1, Alpha2, Alpha3
     }
 
-    public struct Touch
-    {
-        public Vector2 position;
-    }
-
     public static class Input
     {
         static HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
@@ -78,9 +73,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
         public static bool GetMouseButtonDown(int button) => buttonsDown.Contains(button);
         public static bool GetMouseButtonUp(int button) => buttonsUp.Contains(button);
-
-        /// <summary>The pointer, which the player moves with its pointer commands.</summary>
-        public static Touch GetTouch(int index) => new Touch { position = mousePosition };
     }
 
     public static class Screen
