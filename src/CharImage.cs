@@ -1,4 +1,5 @@
 using DG.Tweening;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -79,12 +80,9 @@ public class CharImage : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
         cheerAttack.text = "力量:" + CurrentInfo.Instance.chars[index].attack;
         cheerIntroduction.text = CurrentInfo.Instance.chars[index].introduction;
         cheerTalent.text = CurrentInfo.Instance.chars[index].talent;
-        // Expects at least three starting skills per hero, each name known to GameManager, since
-        // the three lookups are dereferenced without checks.
+        // Lists the skills in the hero's slots; an empty slot is skipped.
         cheerSkill.text = "初始技能:" 
-            + GameManager.Instance.GetItemByName(CurrentInfo.Instance.chars[index].skill[0]).Name + ","
-            + GameManager.Instance.GetItemByName(CurrentInfo.Instance.chars[index].skill[1]).Name + ","
-            + GameManager.Instance.GetItemByName(CurrentInfo.Instance.chars[index].skill[2]).Name;
+            + string.Join(",", CurrentInfo.Instance.chars[index].skill.Where(s => !string.IsNullOrEmpty(s)).Select(s => GameManager.Instance.GetItemByName(s).Name));
 
         ShowInfo();
     }

@@ -36,9 +36,10 @@ public class MapPlayerController : MonoBehaviour, IPointerClickHandler
                 center = target;
                 isMove = false;
             }
-
-            SteerCenter();
         }
+
+        // Steered every frame, so the figures settle round the centre once it stops.
+        SteerCenter();
     }
 
     void SteerCenter()

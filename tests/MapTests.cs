@@ -374,6 +374,9 @@ public class MapTests
         s.Do("click Map 4 3", "wait 3");
         Assert.True(Distance() < before - 1);
         Assert.True(((Vector3)Session.Get<Rigidbody2D>("Map/Figure0").velocity).magnitude > 0);
+        // Once the centre stops, the figures keep steering and gather round it.
+        s.Do("wait 30");
+        Assert.InRange(Distance(), 2.9f, 3.2f);
     }
 
     [Fact]

@@ -66,6 +66,10 @@ public class MenuTests
         Assert.True(Session.Active("Canvas/SelectPanel/CharInfo"));
         Assert.Equal(new[] { "班尼", "生命值:8", "力量:2", "初始技能:单步移动,电击杆,挡路石头", Config.Talent3 },
             new[] { "Name", "Life", "Attack", "Skills", "Talent" }.Select(t => Session.Get<Text>("Canvas/SelectPanel/CharInfo/" + t).text));
+        // An empty skill slot is left out of the card.
+        CurrentInfo.Instance.chars[2].skill[2] = string.Empty;
+        s.Do("click Canvas/SelectPanel/Hero2");
+        Assert.Equal("初始技能:单步移动,电击杆", Session.Get<Text>("Canvas/SelectPanel/CharInfo/Skills").text);
     }
 
     [Fact]
