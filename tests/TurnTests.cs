@@ -450,6 +450,26 @@ public class TurnTests
         Assert.DoesNotContain("Exception", s.Output);
     }
 
+    [Theory]
+    [InlineData(5)]
+    [InlineData(7)]
+    [InlineData(8)]
+    [InlineData(9)]
+    public void EveryWalkingMonsterStepsToTheNearerTilePastAFartherHeroTrap(int kind)
+    {
+        using Session s = new Session();
+        s.Arrange(Heroes, (2, 0, -2), (2, -2, 0));
+        Session.ClearEnemies();
+        Enemy walker = Session.Spawn(kind, 2, -2, 0);
+        walker.NoSkillCount = 1;
+        s.Do("wait 0.1");
+        Session.Lay(Session.SkillTrap("FireTrapSkill"), 1, -2, 1);
+
+        s.EndTurn();
+
+        Assert.Same(T(1, -1, 0), walker.currentTile);
+    }
+
     [Fact]
     public void FleeingMonstersStepAwayAndThePathfinderWalksToAHero()
     {
