@@ -7,11 +7,7 @@ public class CameraAdjust : MonoBehaviour
 
 	private int ManualHeight;
 
-	private int manualHeight;
-
-	public CameraAdjust()
-	{
-	}
+	private int fittedHeight;
 
 	private void Awake()
 	{
@@ -23,18 +19,18 @@ public class CameraAdjust : MonoBehaviour
 	{
 		// When the screen is taller than 16:9, the reference height is grown to keep 1280 units of
 		// width; e.g. 1080x1920 gives 1280/1080*1920 = 2276.
-		if (Convert.ToSingle(Screen.height) / (float)Screen.width > Convert.ToSingle(this.ManualHeight) / (float)this.ManualWidth)
+		if (Convert.ToSingle(Screen.height) / Screen.width > Convert.ToSingle(this.ManualHeight) / this.ManualWidth)
 		{
-			this.manualHeight = Mathf.RoundToInt(Convert.ToSingle(this.ManualWidth) / (float)Screen.width * (float)Screen.height);
+			this.fittedHeight = Mathf.RoundToInt(Convert.ToSingle(this.ManualWidth) / Screen.width * Screen.height);
 		}
 		else
 		{
-			this.manualHeight = this.ManualHeight;
+			this.fittedHeight = this.ManualHeight;
 		}
-		Camera component = base.GetComponent<Camera>();
-		float single = Convert.ToSingle(this.manualHeight) / (float)this.ManualHeight;
-		// Scales field of view by manualHeight/720, so a wider-than-reference screen keeps the
+		Camera cam = base.GetComponent<Camera>();
+		float scale = Convert.ToSingle(this.fittedHeight) / this.ManualHeight;
+		// Scales field of view by fittedHeight/720, so a wider-than-reference screen keeps the
 		// original value (ratio 1).
-		component.fieldOfView = component.fieldOfView * single;
+		cam.fieldOfView = cam.fieldOfView * scale;
 	}
 }

@@ -25,8 +25,4 @@ public class CharProperties
 	public string talent;
 
 	public string introduction;
-
-	public CharProperties()
-	{
-	}
 }

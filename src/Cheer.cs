@@ -107,10 +107,6 @@ public class Cheer : MonoBehaviour
 		set;
 	}
 
-	public Cheer()
-	{
-	}
-
 	private void Start()
 	{
 		this.spriteRend.material = new Material(this.outLight);
@@ -135,10 +131,10 @@ public class Cheer : MonoBehaviour
 		{
 			if (properties.skill[j] != null && properties.skill[j] != string.Empty)
 			{
-				GameObject prefab = Resources.Load<GameObject>(string.Concat("Skill/", GameManager.Instance.GetItemByName(properties.skill[j]).PrefabName));
+				GameObject prefab = Resources.Load<GameObject>("Skill/" + GameManager.Instance.GetItemByName(properties.skill[j]).PrefabName);
 				if (prefab != null)
 				{
-					this.SkillGoList.Add(UnityEngine.Object.Instantiate<GameObject>(prefab));
+					this.SkillGoList.Add(Instantiate(prefab));
 					// SkillNumber counts only prefabs that loaded, so it can be lower than the
 					// number of named skills and is used as an index into SkillPanelGo.
 					this.SkillNumber++;
@@ -176,7 +172,7 @@ public class Cheer : MonoBehaviour
 			this.ShowHp();
 			base.Invoke("HideHp", 1.2f);
 			this.anim.SetTrigger("Hurt");
-			SoundManager.PlaySFX(SoundManager.Load("CheerHurt", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("CheerHurt", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 			base.GetComponent<DOTweenAnimation>().DOPlay();
 			// Damage at or above current health kills; the death path does not write the saved
 			// currentHp, only the survive path does.
@@ -219,7 +215,7 @@ public class Cheer : MonoBehaviour
 	{
 		this.hp.SetHp(0);
 		this.anim.SetTrigger("Die");
-		SoundManager.PlaySFX(SoundManager.Load("CheerDie", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+		SoundManager.PlaySFX(SoundManager.Load("CheerDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 		yield return new WaitForSeconds(1f);
 		// Removal from CheerManager calls GameOver when the last hero is gone.
 		CheerManager.Instance.RemoveCheer(base.gameObject);
@@ -247,7 +243,7 @@ public class Cheer : MonoBehaviour
 
 	private int GetCanUseSkillNumber()
 	{
-		int num = 0;
+		int count = 0;
 		for (int i = 0; i < this.SkillLists.Count; i++)
 		{
 			// A move skill is blocked by Imprisonment and any other skill by NoSkill; Stop blocks
@@ -258,25 +254,25 @@ public class Cheer : MonoBehaviour
 				{
 					if (!this.usedSkills[i])
 					{
-						num++;
+						count++;
 					}
 				}
 			}
 		}
 		// The tip animator shows at most three slots, so the count is capped at 3 and passed as 3
 		// minus the count.
-		if (num > 3)
+		if (count > 3)
 		{
-			num = 3;
+			count = 3;
 		}
-		return num;
+		return count;
 	}
 
 	public void MouseUpAsButtonTile()
 	{
 		if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
 		{
-			SoundManager.PlaySFX(SoundManager.Load("Select", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("Select", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 			// An orange or green tip on this hero's tile means it is a target of the active skill;
 			// clicking cancels the skill and re-enters as a plain select.
 			if ((this.currentTile.orangerTip.gameObject.activeSelf || this.currentTile.greenTip.gameObject.activeSelf) && !UIManager.Instance.IsShowingEnemy)
@@ -309,15 +305,15 @@ public class Cheer : MonoBehaviour
 					// Buttons are rebound on every selection so clicks go to this hero; the index
 					// is copied to a local so each lambda captures its own value.
 					UIManager.Instance.SkillButtons[i].onClick.RemoveAllListeners();
-					int component = UIManager.Instance.SkillButtons[i].GetComponent<SkillButton>().index;
-					UIManager.Instance.SkillButtons[i].onClick.AddListener(() => this.OnClickSkillButton(component));
+					int buttonIndex = UIManager.Instance.SkillButtons[i].GetComponent<SkillButton>().index;
+					UIManager.Instance.SkillButtons[i].onClick.AddListener(() => this.OnClickSkillButton(buttonIndex));
 				}
 				UIManager.Instance.OnSelect();
 			}
 		}
 		else
 		{
-			SoundManager.PlaySFX(SoundManager.Load("TileClick", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("TileClick", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 		}
 	}
 
@@ -325,7 +321,7 @@ public class Cheer : MonoBehaviour
 	{
 		if (TurnManager.Instance.roundPhase == TurnManager.RoundPhase.Player || TurnManager.Instance.balletPhase == TurnManager.BalletPhase.Place)
 		{
-			SoundManager.PlaySFX(SoundManager.Load("SelectEnter", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("SelectEnter", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 			this.spriteRend.material.SetFloat("_EdgeDampRate", 1f);
 			UIManager.Instance.ShowYellowCursor(this.currentTile);
 			if (!UIManager.Instance.IsShowingCheer && !UIManager.Instance.IsShowingTrap && !UIManager.Instance.IsShowingEnemy)
@@ -337,7 +333,7 @@ public class Cheer : MonoBehaviour
 		}
 		else
 		{
-			SoundManager.PlaySFX(SoundManager.Load("TileEnter", string.Concat(Application.dataPath, "/GameFramework/Audios/SFX")), 1f, 1f, Camera.main.transform.position);
+			SoundManager.PlaySFX(SoundManager.Load("TileEnter", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 		}
 	}
 
@@ -466,10 +462,10 @@ public class Cheer : MonoBehaviour
 		{
 			if (this.SkillGoList[i] != null)
 			{
-				Skill component = this.SkillGoList[i].GetComponent<Skill>();
+				Skill skill = this.SkillGoList[i].GetComponent<Skill>();
 				// Re-marks blocked skills as used so the status prevents them this turn; relies on
 				// SkillGoList and usedSkills sharing indices.
-				if (component.isMoveSkill && this.Imprisonment || !component.isMoveSkill && this.NoSkill || this.Stop)
+				if (skill.isMoveSkill && this.Imprisonment || !skill.isMoveSkill && this.NoSkill || this.Stop)
 				{
 					this.usedSkills[i] = true;
 				}
@@ -493,8 +489,8 @@ public class Cheer : MonoBehaviour
 		{
 			if (this.SkillGoList[i] != null)
 			{
-				Skill component = this.SkillGoList[i].GetComponent<Skill>();
-				if (component.isMoveSkill && this.Imprisonment || !component.isMoveSkill && this.NoSkill || this.Stop)
+				Skill skill = this.SkillGoList[i].GetComponent<Skill>();
+				if (skill.isMoveSkill && this.Imprisonment || !skill.isMoveSkill && this.NoSkill || this.Stop)
 				{
 					this.usedSkills[i] = true;
 				}
@@ -508,9 +504,9 @@ public class Cheer : MonoBehaviour
 
 	public void SetDirection(Tile target)
 	{
-		Vector3 vector3 = base.transform.localScale;
-		float single = (target.transform.position.x <= this.currentTile.transform.position.x ? -1f : 1f);
-		base.transform.localScale = new Vector3(Mathf.Abs(vector3.x) * single, vector3.y, vector3.z);
+		Vector3 scale = base.transform.localScale;
+		float facing = target.transform.position.x <= this.currentTile.transform.position.x ? -1f : 1f;
+		base.transform.localScale = new Vector3(Mathf.Abs(scale.x) * facing, scale.y, scale.z);
 		this.hp.SetDirection(base.transform.localScale.x);
 	}
 

@@ -22,10 +22,6 @@ public class CheerManager : MonoBehaviour
 
 	public int SelectSkillIndex;
 
-	public CheerManager()
-	{
-	}
-
 	private void Awake()
 	{
 		CheerManager.Instance = this;

@@ -144,17 +144,17 @@ public class CheerPanel : MonoBehaviour
         {
             Vector2 position;
             // Follows the pointer.
-            Vector2 touchPosition = (Vector2)Input.mousePosition;
+            Vector2 pointerPosition = Input.mousePosition;
             // The null camera fits a Screen Space Overlay canvas.
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, touchPosition, null, out position);
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, pointerPosition, null, out position);
             PickedSkill.SetLocalPosition(position);
         }
         // 如果选中道具，更新道具位置
         if (IsPickItem)
         {
             Vector2 position;
-            Vector2 touchPosition = (Vector2)Input.mousePosition;
-            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, touchPosition, null, out position);
+            Vector2 pointerPosition = Input.mousePosition;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, pointerPosition, null, out position);
             PickedItem.SetLocalPosition(position);
         }
     }

@@ -27,11 +27,11 @@ public class CheerSlot : MonoBehaviour, IPointerDownHandler, IPointerEnterHandle
     public void OnPointerDown(PointerEventData eventData)
     {
         // Index must be a valid chars index.
-        CharProperties char1 = CurrentInfo.Instance.chars[Index];
+        CharProperties properties = CurrentInfo.Instance.chars[Index];
         string content = string.Format("<size=38>{0}</size>\n" +
             "<size=28>最大生命：{1}</size>\n" +
             "<size=28>攻击力：{2}</size>\n" +
-            "<size=33>天赋:{3}</size>", new object[] { char1.cheerName, char1.maxHp, char1.attack, char1.talent });
+            "<size=33>天赋:{3}</size>", new object[] { properties.cheerName, properties.maxHp, properties.attack, properties.talent });
         CheerPanel.Instance.ShowToolTip(content);
     }
 

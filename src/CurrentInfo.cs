@@ -15,10 +15,6 @@ public class CurrentInfo : MonoBehaviour
 	[HideInInspector]
 	public CharProperties[] chars = new CharProperties[3];
 
-	public CurrentInfo()
-	{
-	}
-
 	public void AddAttack(int index, int add)
 	{
 		// Each change is written straight to PlayerPrefs, so these edits persist without a
@@ -77,19 +73,18 @@ public class CurrentInfo : MonoBehaviour
 			{
 				// Saved skill slots read as empty strings when never written, which Cheer treats
 				// as no skill.
-				string[] strArrays = new string[] { PlayerPrefs.GetString(string.Concat(new object[] { "Cheer", i, "Skill", 0 })), PlayerPrefs.GetString(string.Concat(new object[] { "Cheer", i, "Skill", 1 })), PlayerPrefs.GetString(string.Concat(new object[] { "Cheer", i, "Skill", 2 })) };
-				CharProperties charProperty1 = new CharProperties()
+				string[] skills = new string[] { PlayerPrefs.GetString("Cheer" + i + "Skill" + 0), PlayerPrefs.GetString("Cheer" + i + "Skill" + 1), PlayerPrefs.GetString("Cheer" + i + "Skill" + 2) };
+				this.chars[i] = new CharProperties()
 				{
 					cheerName = charProperty.cheerName,
 					image = charProperty.image,
-					currentHp = PlayerPrefs.GetString(string.Concat("Cheer", i, "CurrentLife")),
-					maxHp = PlayerPrefs.GetString(string.Concat("Cheer", i, "MaxLife")),
-					attack = PlayerPrefs.GetString(string.Concat("Cheer", i, "Attack")),
-					skill = strArrays,
-					talent = PlayerPrefs.GetString(string.Concat("Cheer", i, "Talent")),
+					currentHp = PlayerPrefs.GetString("Cheer" + i + "CurrentLife"),
+					maxHp = PlayerPrefs.GetString("Cheer" + i + "MaxLife"),
+					attack = PlayerPrefs.GetString("Cheer" + i + "Attack"),
+					skill = skills,
+					talent = PlayerPrefs.GetString("Cheer" + i + "Talent"),
 					introduction = charProperty.introduction
 				};
-				this.chars[i] = charProperty1;
 			}
 		}
 	}
@@ -109,8 +104,7 @@ public class CurrentInfo : MonoBehaviour
 		}
 		else
 		{
-			CharProperties charPropertiesProperty = this.chars[index];
-			charPropertiesProperty.attack = string.Concat(int.Parse(this.chars[index].attack) - num);
+			this.chars[index].attack = (int.Parse(this.chars[index].attack) - num).ToString();
 		}
 		this.SetCheerPlayerPrefab();
 	}
@@ -124,8 +118,7 @@ public class CurrentInfo : MonoBehaviour
 		}
 		else
 		{
-			CharProperties charPropertiesProperty = this.chars[index];
-			charPropertiesProperty.currentHp = string.Concat(int.Parse(this.chars[index].currentHp) - num);
+			this.chars[index].currentHp = (int.Parse(this.chars[index].currentHp) - num).ToString();
 		}
 		this.SetCheerPlayerPrefab();
 	}
@@ -139,7 +132,7 @@ public class CurrentInfo : MonoBehaviour
 		}
 		else
 		{
-			this.chars[index].maxHp = string.Concat(int.Parse(this.chars[index].maxHp) - num);
+			this.chars[index].maxHp = (int.Parse(this.chars[index].maxHp) - num).ToString();
 			if (int.Parse(this.chars[index].maxHp) < int.Parse(this.chars[index].currentHp))
 			{
 				this.chars[index].currentHp = this.chars[index].maxHp;
@@ -157,7 +150,7 @@ public class CurrentInfo : MonoBehaviour
 				where c.cheerName == this.DefulatCharName[i]
 				select c)
 			{
-				CharProperties charProperty1 = new CharProperties()
+				this.chars[i] = new CharProperties()
 				{
 					cheerName = charProperty.cheerName,
 					image = charProperty.image,
@@ -168,7 +161,6 @@ public class CurrentInfo : MonoBehaviour
 					talent = charProperty.talent,
 					introduction = charProperty.introduction
 				};
-				this.chars[i] = charProperty1;
 			}
 		}
 	}
@@ -177,20 +169,20 @@ public class CurrentInfo : MonoBehaviour
 	{
 		for (int i = 0; i < 3; i++)
 		{
-			PlayerPrefs.SetString(string.Concat("Cheer", i, "MaxLife"), this.chars[i].maxHp);
-			PlayerPrefs.SetString(string.Concat("Cheer", i, "CurrentLife"), this.chars[i].currentHp);
-			PlayerPrefs.SetString(string.Concat("Cheer", i, "Attack"), this.chars[i].attack);
-			PlayerPrefs.SetString(string.Concat("Cheer", i, "Talent"), this.chars[i].talent);
+			PlayerPrefs.SetString("Cheer" + i + "MaxLife", this.chars[i].maxHp);
+			PlayerPrefs.SetString("Cheer" + i + "CurrentLife", this.chars[i].currentHp);
+			PlayerPrefs.SetString("Cheer" + i + "Attack", this.chars[i].attack);
+			PlayerPrefs.SetString("Cheer" + i + "Talent", this.chars[i].talent);
 			for (int j = 0; j < 3; j++)
 			{
 				// An empty slot deletes the skill saved for it earlier.
 				if (this.chars[i].skill[j] != null && this.chars[i].skill[j] != string.Empty)
 				{
-					PlayerPrefs.SetString(string.Concat(new object[] { "Cheer", i, "Skill", j }), this.chars[i].skill[j]);
+					PlayerPrefs.SetString("Cheer" + i + "Skill" + j, this.chars[i].skill[j]);
 				}
 				else
 				{
-					PlayerPrefs.DeleteKey(string.Concat(new object[] { "Cheer", i, "Skill", j }));
+					PlayerPrefs.DeleteKey("Cheer" + i + "Skill" + j);
 				}
 			}
 		}

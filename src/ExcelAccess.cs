@@ -114,7 +114,7 @@ public class ExcelAccess
     {
 
         // Loads from a Resources folder; a missing asset only logs, and callers then use null.
-        ExcelHolder holder = (ExcelHolder)Resources.Load<ExcelHolder>("CheerAndEnemy");
+        ExcelHolder holder = Resources.Load<ExcelHolder>("CheerAndEnemy");
         if (holder == null)
         {
             Debug.Log("no!");

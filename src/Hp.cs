@@ -30,7 +30,7 @@ public class Hp : MonoBehaviour
     public void SetHp(int currentHp)
     {
         mCurrentHp = currentHp;
-        RedHpSprite.transform.DOScaleX(NormalHpScale*((float)mCurrentHp / (float)MaxHp), ReduceHpSpeed);
+        RedHpSprite.transform.DOScaleX(NormalHpScale*((float)mCurrentHp / MaxHp), ReduceHpSpeed);
 
         DrawHpNumber(HpNumberTransform.position, NumberSprites);
     }
@@ -45,7 +45,7 @@ public class Hp : MonoBehaviour
     /// <summary>
     /// Old digit objects are destroyed first, so repeated SetHp calls do not pile them up.
     /// </summary>
-    private void DrawHpNumber(Vector3 vect3, GameObject[] numbers)
+    private void DrawHpNumber(Vector3 position, GameObject[] numbers)
     {
         foreach (GameObject go in hpNumberList)
         {
@@ -58,22 +58,22 @@ public class Hp : MonoBehaviour
         char[] chars = mCurrentHp.ToString().ToCharArray();
         // Each glyph sits OffsetX past the one before: 12/30 is drawn as 1,2,'/',3,0 from anchor+1
         // to anchor+5 times OffsetX.
-        vect3.x += OffsetX;
+        position.x += OffsetX;
         foreach (char c in chars)
         {
             int number = int.Parse(c.ToString());
-            hpNumberList.Add(Instantiate(numbers[number], vect3, Quaternion.identity));
-            vect3.x += OffsetX;
+            hpNumberList.Add(Instantiate(numbers[number], position, Quaternion.identity));
+            position.x += OffsetX;
         }
 
-        hpNumberList.Add(Instantiate(NumberSplitSprite, vect3, Quaternion.identity));
-        vect3.x += OffsetX;
+        hpNumberList.Add(Instantiate(NumberSplitSprite, position, Quaternion.identity));
+        position.x += OffsetX;
         chars = MaxHp.ToString().ToCharArray();
         foreach (char c in chars)
         {
             int number = int.Parse(c.ToString());
-            hpNumberList.Add(Instantiate(numbers[number], vect3, Quaternion.identity));
-            vect3.x += OffsetX;
+            hpNumberList.Add(Instantiate(numbers[number], position, Quaternion.identity));
+            position.x += OffsetX;
         }
 
         foreach (GameObject go in hpNumberList)
