@@ -121,7 +121,7 @@ public abstract class BaseTrap : MonoBehaviour
     {
         IsDestroy = true;
         anim.SetTrigger("Die");
-        yield return new WaitForSeconds(0.65f);
+        yield return new WaitForSeconds(Config.TrapDieWaitTime);
         if (currentTile.current == null)
         {
             currentTile.HasTrap = false;

@@ -20,7 +20,7 @@ public class CharProperties
 	/// <summary>
 	/// Three slots; an empty or null entry means no skill in that slot.
 	/// </summary>
-	public string[] skill = new string[3];
+	public string[] skill = new string[Config.MaxSkillCount];
 
 	public string talent;
 

@@ -170,7 +170,7 @@ public class Cheer : MonoBehaviour
 		if (demage > 0 && this.currentHp > 0)
 		{
 			this.ShowHp();
-			base.Invoke("HideHp", 1.2f);
+			base.Invoke("HideHp", Config.ShowHpTime);
 			this.anim.SetTrigger("Hurt");
 			SoundManager.PlaySFX(SoundManager.Load("CheerHurt", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
 			base.GetComponent<DOTweenAnimation>().DOPlay();
@@ -201,11 +201,11 @@ public class Cheer : MonoBehaviour
 			// OnPushMoveToGo. A null tile (board edge) means no move, only damage.
 			if (nearTile.current != null)
 			{
-				this.transform.DOMove(nearTile.transform.position, 0.4f, false).onComplete = () => this.OnPushMoveToGo(nearTile);
+				this.transform.DOMove(nearTile.transform.position, Config.PushTime, false).onComplete = () => this.OnPushMoveToGo(nearTile);
 			}
 			else
 			{
-				this.transform.DOMove(nearTile.transform.position, 0.4f, false).onComplete = () => this.OnCompletePush(nearTile);
+				this.transform.DOMove(nearTile.transform.position, Config.PushTime, false).onComplete = () => this.OnCompletePush(nearTile);
 			}
 		}
 		this.BeDemage(demage);
@@ -216,7 +216,7 @@ public class Cheer : MonoBehaviour
 		this.hp.SetHp(0);
 		this.anim.SetTrigger("Die");
 		SoundManager.PlaySFX(SoundManager.Load("CheerDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1f, 1f, Camera.main.transform.position);
-		yield return new WaitForSeconds(1f);
+		yield return new WaitForSeconds(Config.CheerDieWaitTime);
 		// Removal from CheerManager calls GameOver when the last hero is gone.
 		CheerManager.Instance.RemoveCheer(base.gameObject);
 		this.currentTile.ReSet();
@@ -261,9 +261,9 @@ public class Cheer : MonoBehaviour
 		}
 		// The tip animator shows at most three slots, so the count is capped at 3 and passed as 3
 		// minus the count.
-		if (count > 3)
+		if (count > Config.MaxSkillCount)
 		{
-			count = 3;
+			count = Config.MaxSkillCount;
 		}
 		return count;
 	}
@@ -377,7 +377,7 @@ public class Cheer : MonoBehaviour
 			this.hp.SetHp(this.currentHp);
 		}
 		this.ShowHp();
-		base.Invoke("HideHp", 1.2f);
+		base.Invoke("HideHp", Config.ShowHpTime);
 	}
 
 	private void OnClickSkillButton(int skillIndex)
@@ -413,7 +413,7 @@ public class Cheer : MonoBehaviour
 		}
 		// currentTile was never changed for a collision, so this returns the hero to its original
 		// tile.
-		this.transform.DOMove(this.currentTile.transform.position, 0.4f, false);
+		this.transform.DOMove(this.currentTile.transform.position, Config.PushTime, false);
 	}
 
 	public void OnUseSkill(int skillIndex)
@@ -514,7 +514,7 @@ public class Cheer : MonoBehaviour
 	{
 		// Draws the hero 13 sorting orders above its tile so it stays in front of the tile's own
 		// layers.
-		this.spriteRend.sortingOrder = layer + 13;
+		this.spriteRend.sortingOrder = layer + Config.CheerEnemyAddLayer;
 	}
 
 	public void ShowHp()
@@ -533,6 +533,6 @@ public class Cheer : MonoBehaviour
 	{
 		this._CanUseSkillNumber = this.GetCanUseSkillNumber();
 		this.SkillTip.GetComponent<Animator>().SetBool("ShowTip", true);
-		this.SkillTip.GetComponent<Animator>().SetInteger("UseSkill", 3 - this._CanUseSkillNumber);
+		this.SkillTip.GetComponent<Animator>().SetInteger("UseSkill", Config.MaxSkillCount - this._CanUseSkillNumber);
 	}
 }

@@ -122,9 +122,9 @@ public class CheerPanel : MonoBehaviour
 
         // Fixed 3 heroes by 3 skill slots; SkillSlots and every inner list must hold at least that
         // many.
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Config.CheerCount; i++)
         {
-            for (int j = 0; j < 3; j++)
+            for (int j = 0; j < Config.MaxSkillCount; j++)
             {
                 if (PlayerPrefs.HasKey("Cheer" + i + "Skill" + j))
                 {

@@ -163,7 +163,7 @@ public static class Config
 
 
   /// <summary>
-  /// Integer values used as layer or sorting-order numbers; the shown code does not fix which.
+  /// Sorting orders added to a tile's own: a hero's or an enemy's, and a trap's.
   /// </summary>
   public const int CheerEnemyAddLayer = 13;
   public const int TrapAddLayer = 11;

@@ -13,7 +13,7 @@ public class CurrentInfo : MonoBehaviour
 	private List<CharProperties> charPList = new List<CharProperties>();
 
 	[HideInInspector]
-	public CharProperties[] chars = new CharProperties[3];
+	public CharProperties[] chars = new CharProperties[Config.CheerCount];
 
 	public void AddAttack(int index, int add)
 	{
@@ -62,7 +62,7 @@ public class CurrentInfo : MonoBehaviour
 
 	private void LoadCheerInfo()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < Config.CheerCount; i++)
 		{
 			// Heroes are matched by name against DefulatCharName; with no match chars[i] stays
 			// null, and with duplicates the last one wins.
@@ -143,7 +143,7 @@ public class CurrentInfo : MonoBehaviour
 
 	private void ReSetCheerParperties()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < Config.CheerCount; i++)
 		{
 			foreach (CharProperties charProperty in 
 				from c in this.charPList
@@ -167,13 +167,13 @@ public class CurrentInfo : MonoBehaviour
 
 	private void SetCheerPlayerPrefab()
 	{
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < Config.CheerCount; i++)
 		{
 			PlayerPrefs.SetString("Cheer" + i + "MaxLife", this.chars[i].maxHp);
 			PlayerPrefs.SetString("Cheer" + i + "CurrentLife", this.chars[i].currentHp);
 			PlayerPrefs.SetString("Cheer" + i + "Attack", this.chars[i].attack);
 			PlayerPrefs.SetString("Cheer" + i + "Talent", this.chars[i].talent);
-			for (int j = 0; j < 3; j++)
+			for (int j = 0; j < Config.MaxSkillCount; j++)
 			{
 				// An empty slot deletes the skill saved for it earlier.
 				if (this.chars[i].skill[j] != null && this.chars[i].skill[j] != string.Empty)

@@ -326,7 +326,7 @@ public class Enemy : MonoBehaviour
     public void SetLayer(int layer)
     {
         // Draws 13 sorting orders above the tile it stands on.
-        spriteRend.sortingOrder = layer + 13;
+        spriteRend.sortingOrder = layer + Config.CheerEnemyAddLayer;
     }
 
     public void SetDirection(Tile target)
@@ -361,7 +361,7 @@ public class Enemy : MonoBehaviour
         if (demage > 0 && currentHp > 0)
         {
             ShowHp();
-            Invoke("HideHp", 1.2f);
+            Invoke("HideHp", Config.ShowHpTime);
             anim.SetTrigger("Hurt");
             SoundManager.PlaySFX(SoundManager.Load("MonsterHurt", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
 
@@ -396,14 +396,14 @@ public class Enemy : MonoBehaviour
             // enemy move onto it.
             if (tile.current != null)
             {
-                transform.DOMove(tile.transform.position, 0.4f).onComplete = () =>
+                transform.DOMove(tile.transform.position, Config.PushTime).onComplete = () =>
                 {
                     OnPushMoveToGo(tile);
                 };
             }
             else
             {
-                transform.DOMove(tile.transform.position, 0.4f).onComplete = () =>
+                transform.DOMove(tile.transform.position, Config.PushTime).onComplete = () =>
                 {
                     OnCompletePush(tile);
                 };
@@ -443,7 +443,7 @@ public class Enemy : MonoBehaviour
         }
 
         // currentTile was never changed, so this returns the enemy to its starting tile.
-        transform.DOMove(currentTile.transform.position, 0.4f);
+        transform.DOMove(currentTile.transform.position, Config.PushTime);
     }
 
     /// <summary>
@@ -458,7 +458,7 @@ public class Enemy : MonoBehaviour
         anim.SetTrigger("Die");
         SoundManager.PlaySFX(SoundManager.Load("MonsterDie", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
 
-        yield return new WaitForSeconds(0.6f);
+        yield return new WaitForSeconds(Config.EnemyDieWaitTime);
 
         currentHp = 0;
         hp.SetHp(0);

@@ -104,7 +104,7 @@ public class EnemyManager : MonoBehaviour
     bool spownBoss;
     IEnumerator SpownEnemy()
     {
-        yield return new WaitForSeconds(0.6f);
+        yield return new WaitForSeconds(Config.StartWaitEnemySpownTime);
         for (int i = 0; i < mSpownNumber; i++)
         {
             yield return new WaitForSeconds(0.2f);

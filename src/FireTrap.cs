@@ -15,7 +15,7 @@ public class FireTrap : BaseTrap
 
     public void Onland() {
         TurnNumberSprite.gameObject.SetActive(true);
-        TurnNumberSprite.sortingOrder = currentTile.GetComponent<SpriteRenderer>().sortingOrder + 11;
+        TurnNumberSprite.sortingOrder = currentTile.GetComponent<SpriteRenderer>().sortingOrder + Config.TrapAddLayer;
         anim.SetTrigger("Land");
     }
 
@@ -88,7 +88,7 @@ public class FireTrap : BaseTrap
                 go.GetComponent<FireTrap>().Onland();
                 list[dir].HasTrap = true;
                 list[dir].CanPlace = false;
-                go.GetComponent<SpriteRenderer>().sortingOrder = list[dir].GetComponent<SpriteRenderer>().sortingOrder + 11;
+                go.GetComponent<SpriteRenderer>().sortingOrder = list[dir].GetComponent<SpriteRenderer>().sortingOrder + Config.TrapAddLayer;
                 SoundManager.PlaySFX(SoundManager.Load("FireSpown", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
             }
         }

@@ -47,7 +47,7 @@ public class FireTrapSkill : Skill
         SetDemage();
 
         //设置陷阱层级保证陷阱在角色之上
-        trapGo.GetComponent<SpriteRenderer>().sortingOrder = skillTargetTile.gameObject.GetComponent<SpriteRenderer>().sortingOrder + 11;
+        trapGo.GetComponent<SpriteRenderer>().sortingOrder = skillTargetTile.gameObject.GetComponent<SpriteRenderer>().sortingOrder + Config.TrapAddLayer;
 
         //判断当前角色是否是陷阱专家而增加陷阱使用持续回合数
         if (skillCheer.talent == "陷阱专家：所放置的陷阱回合数+1，攻击力+1")

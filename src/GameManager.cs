@@ -85,7 +85,7 @@ public class GameManager : MonoBehaviour
         CurrentInfo.Instance.NewGameInit();
         // Party slots 0 to 2 get default indices only when unset, so a choice made earlier carries
         // into the new run.
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Config.CheerCount; i++)
         {
             if (!PlayerPrefs.HasKey("Cheer" + i + "Index"))
             {
@@ -93,19 +93,19 @@ public class GameManager : MonoBehaviour
             }
         }
 
-        PlayerPrefs.SetInt("Money", 45);
-        PlayerPrefs.SetInt("RelaxNumber", 3);
-        PlayerPrefs.SetInt("Supply", 25);
+        PlayerPrefs.SetInt("Money", Config.InitMoney);
+        PlayerPrefs.SetInt("RelaxNumber", Config.InitRelaxNumber);
+        PlayerPrefs.SetInt("Supply", Config.InitSupply);
         // Deleting the key, not just clearing it, reopens the shop, because the lock is tested by
         // presence and "一日暴富" sets it to an empty string.
         PlayerPrefs.DeleteKey("再也不能去商店");
         PlayerPrefs.SetInt("Time", 0);
         // Base chance of meeting a monster, lowered by some event results.
-        PlayerPrefs.SetInt("遇到怪物的机率", 80);
+        PlayerPrefs.SetInt("遇到怪物的机率", Config.InitMeetMonsterProbabilityValue);
         
         // Ids 1 to 9 are cleared so every event can occur again; an event with an id outside that
         // range stays marked as seen.
-        for (int i = 1; i <= 9; i++)
+        for (int i = 1; i <= Config.ThingCount; i++)
         {
             PlayerPrefs.DeleteKey("事件" + i);
         }
@@ -122,7 +122,7 @@ public class GameManager : MonoBehaviour
         PlayerPrefs.SetInt("ATime", 0);
         // The run begins on day 1, with day and ATime kept apart.
         PlayerPrefs.SetInt("Day", 1);
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Config.CheerCount; i++)
         {
             PlayerPrefs.DeleteKey("Cheer" + i + "AddLifeNeedMoney");
             PlayerPrefs.DeleteKey("Cheer" + i + "AddAttackNeedMoney");

@@ -114,7 +114,7 @@ public class Item
                 // removed.
                 if (Name == "生命药水")
                 {
-                    CurrentInfo.Instance.AddLife(index, 5);
+                    CurrentInfo.Instance.AddLife(index, Config.LifeMedicAddHp);
                     PlayerPrefs.DeleteKey("Item" + CheerPanel.Instance.PackageSlotList.IndexOf(CheerPanel.Instance.pickSlot));
                 }
                 else if (Name == "大生命药水")

@@ -45,7 +45,7 @@ public class MapPlayerController : MonoBehaviour, IPointerClickHandler
     void SteerCenter()
     {
         // Exactly three figures are assumed; MapPlayers must hold at least 3 entries.
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Config.CheerCount; i++)
         {
             Vector3 dir = MapPlayers[i].position - center;
             Vector3 forward = dir;

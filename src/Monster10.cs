@@ -230,7 +230,7 @@ public class Monster10 : Enemy
             SoundManager.PlaySFX(SoundManager.Load("Monster10Call", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
             _trapGo = Instantiate(trapPrefab, _spownTrapTarget.transform.position, Quaternion.identity);
             //获取陷阱脚本 赋值 和格子参考
-            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + 11;
+            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + Config.TrapAddLayer;
             _trapGo.GetComponent<BaseTrap>().currentTile = _spownTrapTarget;
 
             // The tile is marked taken right away so later searches in the same turn skip it.

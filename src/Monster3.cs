@@ -99,7 +99,7 @@ public class Monster3 : Enemy
 
             _trapGo = Instantiate(trapPrefab, currentTile.transform.position, Quaternion.identity);
             _trapGo.GetComponent<BaseTrap>().currentTile = currentTile;
-            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = currentTile.GetComponent<SpriteRenderer>().sortingOrder + 11;
+            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = currentTile.GetComponent<SpriteRenderer>().sortingOrder + Config.TrapAddLayer;
             // This trap carries the monster's own damage value.
             _trapGo.GetComponent<BaseTrap>().Demage = demage;
         }

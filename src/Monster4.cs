@@ -117,7 +117,7 @@ public class Monster4 : Enemy
             SetDirection(_spownTrapTarget);
             _trapGo = Instantiate(trapPrefab, _spownTrapTarget.transform.position, Quaternion.identity);
             //获取陷阱脚本 赋值 和格子参考
-            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + 11;
+            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + Config.TrapAddLayer;
             _trapGo.GetComponent<BaseTrap>().currentTile = _spownTrapTarget;
 
             _spownTrapTarget.trap = _trapGo.GetComponent<BaseTrap>();

@@ -213,7 +213,7 @@ public class Monster5 : Enemy
             SetDirection(_spownTrapTarget);
             _trapGo = Instantiate(trapPrefab, _spownTrapTarget.transform.position, Quaternion.identity);
             // The +11 keeps the trap sprite drawn above its own tile.
-            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + 11;
+            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + Config.TrapAddLayer;
             _trapGo.GetComponent<BaseTrap>().currentTile = _spownTrapTarget;
             _spownTrapTarget.trap = _trapGo.GetComponent<BaseTrap>();
             // HasTrap and CanPlace are set here so that later trap searches and hero placement

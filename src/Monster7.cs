@@ -205,7 +205,7 @@ public class Monster7 : Enemy
         {
             SetDirection(_spownTrapTarget);
             _trapGo = Instantiate(trapPrefab, _spownTrapTarget.transform.position, Quaternion.identity);
-            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + 11;
+            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + Config.TrapAddLayer;
             _trapGo.GetComponent<BaseTrap>().currentTile = _spownTrapTarget;
             _spownTrapTarget.trap = _trapGo.GetComponent<BaseTrap>();
             _spownTrapTarget.HasTrap = true;

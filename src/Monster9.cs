@@ -178,7 +178,7 @@ public class Monster9 : Enemy
             SoundManager.PlaySFX(SoundManager.Load("Monster9SpownTrap", Application.dataPath + "/GameFramework/Audios/SFX"), 1.0f, 1.0f, Camera.main.transform.position);
             SetDirection(_spownTrapTarget);
             _trapGo = Instantiate(trapPrefab, _spownTrapTarget.transform.position, Quaternion.identity);
-            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + 11;
+            _trapGo.GetComponent<SpriteRenderer>().sortingOrder = _spownTrapTarget.gameObject.GetComponent<SpriteRenderer>().sortingOrder + Config.TrapAddLayer;
             _trapGo.GetComponent<BaseTrap>().currentTile = _spownTrapTarget;
             _spownTrapTarget.trap = _trapGo.GetComponent<BaseTrap>();
             _spownTrapTarget.HasTrap = true;

@@ -26,7 +26,7 @@ public class RelaxButton : MonoBehaviour, IPointerEnterHandler, IPointerExitHand
 		if(!MapManager.Instance.IsClick&&PlayerPrefs.GetInt("Supply")>=3)
 		{
 			MapManager.Instance.IsClick=true;
-			for(int i=0;i<3;i++)
+			for(int i=0;i<Config.CheerCount;i++)
 			{
 				CurrentInfo.Instance.AddLife(i,Number);
 			}

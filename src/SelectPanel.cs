@@ -10,7 +10,7 @@ public class SelectPanel : MonoBehaviour {
 	void Start ()
 	{
 		// Shows the three chosen portraits by saved index.
-		for(int i=0;i<3;i++)
+		for(int i=0;i<Config.CheerCount;i++)
 		{
 			images[i].sprite=Sprites[PlayerPrefs.GetInt("Cheer"+i+"Index")];
 		}

@@ -27,16 +27,16 @@ public class StrongPanel : MonoBehaviour
 
     private void OnEnable()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < Config.CheerCount; i++)
         {
             // Starting costs are seeded per character the first time: attack 20, life 10.
             if (!PlayerPrefs.HasKey("Cheer" + i + "AddAttackNeedMoney"))
             {
-                PlayerPrefs.SetString("Cheer" + i + "AddAttackNeedMoney", "20");
+                PlayerPrefs.SetString("Cheer" + i + "AddAttackNeedMoney", Config.InitAttackNeed);
             }
             if (!PlayerPrefs.HasKey("Cheer" + i + "AddLifeNeedMoney"))
             {
-                PlayerPrefs.SetString("Cheer" + i + "AddLifeNeedMoney", "10");
+                PlayerPrefs.SetString("Cheer" + i + "AddLifeNeedMoney", Config.InitLifeNeed);
             }
             CheerLifeText[i].text = CurrentInfo.Instance.chars[i].maxHp;
             CheerAttackText[i].text = CurrentInfo.Instance.chars[i].attack;

@@ -63,8 +63,8 @@ public class TurnManager : MonoBehaviour {
         TurnPhaseTip.alpha = 1;
         // The fade and the move both last 1.5s, so the tip is fully faded when the move finishes
         // and the placement highlights appear.
-        TurnPhaseTip.DOFade(0, 1.5f);
-        TurnPhaseTip.transform.DOMove(PlaceTipShowTrans.position, 1.5f).OnComplete(OnCompletePlaceTipMove);
+        TurnPhaseTip.DOFade(0, Config.TurnTipShowTime);
+        TurnPhaseTip.transform.DOMove(PlaceTipShowTrans.position, Config.TurnTipShowTime).OnComplete(OnCompletePlaceTipMove);
         SoundManager.PlaySFX(SoundManager.Load("TurnNextPhase", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
     }
 
@@ -176,10 +176,10 @@ public class TurnManager : MonoBehaviour {
         // The position is reset before the move tween so that each announcement starts from the
         // same spot. Without this, a second tip would start where the last one ended.
         TurnPhaseTip.transform.position = PlaceTipShowFromT.position;
-        TurnPhaseTip.DOFade(0, 1.5f);
+        TurnPhaseTip.DOFade(0, Config.TurnTipShowTime);
         // The phase's own actions start only after this 1.5s move completes and the 0.5s wait in
         // HidePlaceTip ends, so units act about 2s after the phase changes.
-        TurnPhaseTip.transform.DOMove(PlaceTipShowTrans.position, 1.5f).OnComplete(OnCompleteShowTurnPhaseTipMove);
+        TurnPhaseTip.transform.DOMove(PlaceTipShowTrans.position, Config.TurnTipShowTime).OnComplete(OnCompleteShowTurnPhaseTipMove);
         SoundManager.PlaySFX(SoundManager.Load("TurnNextPhase", Application.dataPath + "/GameFramework/Audios/SFX"), 1, 1, Camera.main.transform.position);
     }
 
@@ -192,7 +192,7 @@ public class TurnManager : MonoBehaviour {
     IEnumerator HideTip()
     {
         TurnPhaseTip.DOFade(0, 1);
-        yield return new WaitForSeconds(0.2f);
+        yield return new WaitForSeconds(Config.WaitShowPlaceTipTime);
         Place.Instance.ShowCanPlace();
     }
 
@@ -206,7 +206,7 @@ public class TurnManager : MonoBehaviour {
         TurnPhaseTip.DOFade(0, 0.5f);
         // This wait matches the 0.5s fade, so the tip has fully faded before the phase's units
         // start acting.
-        yield return new WaitForSeconds(0.5f);
+        yield return new WaitForSeconds(Config.TurnPhaseWaitTime);
         switch (roundPhase)
         {
             case RoundPhase.Player:

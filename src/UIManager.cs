@@ -128,7 +128,7 @@ public class UIManager : MonoBehaviour {
 
     public void ShowUI()
     {
-        UIPanel.DOFade(1, 1.2f).OnComplete(OnCompleteShowUIPanel);
+        UIPanel.DOFade(1, Config.ShowUITime).OnComplete(OnCompleteShowUIPanel);
      }
 
     void OnCompleteShowUIPanel()
@@ -646,7 +646,7 @@ public class UIManager : MonoBehaviour {
         // shown.
         if (PlayerPrefs.HasKey("树妖的长寿宝典"))
         {
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < Config.CheerCount; i++)
             {
                 CurrentInfo.Instance.AddLife(i, 1);
             }
