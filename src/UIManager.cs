@@ -483,7 +483,6 @@ public class UIManager : MonoBehaviour {
             IsShowingEnemy = true;
             IsShowingTrap = false;
         }
-        // The same statement appears in OnClickEnemy; its comment gives the reason.
         CheerManager.Instance.IsSelectSkill = false;//防止选中偶像后的技能会对敌人有影响 
     }
 
